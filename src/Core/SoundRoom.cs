@@ -71,12 +71,12 @@ namespace Obdevia.Games.My90s.Core
 
         public void FadeOutPlayFieldMusic()
         {
-
+            _playfieldMusicChannel.FadeOut();
         }
 
         public void FadeInPlayFieldMusic()
         {
-
+            _playfieldMusicChannel.FadeIn();
         }
         #endregion
 

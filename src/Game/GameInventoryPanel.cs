@@ -31,10 +31,10 @@ namespace Obdevia.Games.My90s.Game {
 		/// <summary>
 		/// Listeners are cleared before adding so repeated Setup calls never stack handlers.
 		/// </summary>
-		public void Setup(Action onUseItem1, Action onUseItem2) {
+		public void Setup(Action onEraserClicked, Action onMemoryBreadClicked) {
 			UpdateCount();
-			_onUseItem1 = onUseItem1;
-			_onUseItem2 = onUseItem2;
+			_onUseItem1 = onEraserClicked;
+			_onUseItem2 = onMemoryBreadClicked;
 			UseItem1Button.onClick.RemoveAllListeners();
 			UseItem1Button.onClick.AddListener(() => {
 				// An empty count or a refusal from GamePlayController shakes the icon instead of

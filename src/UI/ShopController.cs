@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TMPro;
 using Obdevia.Games.My90s.Core;
+using Obdevia.Games.My90s.Data;
 using UnityEngine;
 using UnityEngine.UI;
 

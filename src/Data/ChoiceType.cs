@@ -1,0 +1,8 @@
+namespace Obdevia.Games.My90s.Data
+{
+    public enum ChoiceType
+    {
+        Fixednumber,
+        Random
+    }
+}

@@ -1,0 +1,8 @@
+namespace Obdevia.Games.My90s.UI
+{
+    public enum AwardDialogType
+    {
+        GenericAwardDialog,
+        FTMoneyAwardDialog
+    }
+}
