@@ -1,0 +1,172 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a store with no billing. Initialize hands the listener a
+// controller with the built products; every purchase answers unpaid (PaymentDeclined). Only a test's own call
+// to UnityPurchasing.CompletePurchaseForTest makes a purchase succeed.
+using System;
+using System.Linq;
+
+namespace UnityEngine.Purchasing
+{
+    public enum InitializationFailureReason
+    {
+        PurchasingUnavailable,
+        NoProductsAvailable,
+        AppNotKnown,
+    }
+
+    public enum PurchaseProcessingResult
+    {
+        Complete,
+        Pending,
+    }
+
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable,
+        ProductUnavailable,
+        UserCancelled,
+        PaymentDeclined,
+        Unknown,
+    }
+
+    public interface IExtensionProvider
+    {
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(string productId);
+    }
+
+    public class ProductDefinition
+    {
+        public string id { get; }
+        public ProductType type { get; }
+
+        public ProductDefinition(string id, ProductType type)
+        {
+            this.id = id;
+            this.type = type;
+        }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; } = "¥6.00";
+        public string localizedTitle { get; } = "Support us";
+        public string localizedDescription { get; } = "Stand-in store product";
+    }
+
+    public class Product
+    {
+        public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; } = new ProductMetadata();
+
+        public Product(string id, ProductType type)
+        {
+            definition = new ProductDefinition(id, type);
+        }
+    }
+
+    public class ProductCollection
+    {
+        public Product[] all { get; }
+
+        public ProductCollection(Product[] all)
+        {
+            this.all = all;
+        }
+    }
+
+    public class PurchaseEventArgs
+    {
+        public Product purchasedProduct { get; }
+
+        public PurchaseEventArgs(Product purchasedProduct)
+        {
+            this.purchasedProduct = purchasedProduct;
+        }
+    }
+
+    public static class UnityPurchasing
+    {
+        static IStoreListener _listener;
+        static StoreController _controller;
+
+        static UnityPurchasing()
+        {
+            Engine.SceneReset += () =>
+            {
+                _listener = null;
+                _controller = null;
+            };
+        }
+
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            _listener = listener;
+            _controller = new StoreController(builder.Products.ToArray());
+            listener.OnInitialized(_controller, new ExtensionProvider());
+        }
+
+        /// <summary>
+        /// Test hook: completes a paid purchase of productId, as a store would after payment:
+        /// calls the listener's ProcessPurchase. Nothing in the stand-in calls it.
+        /// </summary>
+        public static PurchaseProcessingResult CompletePurchaseForTest(string productId)
+        {
+            if (_controller == null)
+            {
+                throw new InvalidOperationException("UnityPurchasing is not initialised.");
+            }
+            Product product = _controller.Find(productId);
+            if (product == null)
+            {
+                throw new ArgumentException("No product with id " + productId, nameof(productId));
+            }
+            return _listener.ProcessPurchase(new PurchaseEventArgs(product));
+        }
+
+        class ExtensionProvider : IExtensionProvider
+        {
+        }
+
+        class StoreController : IStoreController
+        {
+            public ProductCollection products { get; }
+
+            public StoreController(Product[] all)
+            {
+                products = new ProductCollection(all);
+            }
+
+            public Product Find(string id)
+            {
+                return products.all.FirstOrDefault(p => p.definition.id == id);
+            }
+
+            public void InitiatePurchase(string productId)
+            {
+                Product product = Find(productId);
+                PurchaseFailureReason reason = PurchaseFailureReason.PaymentDeclined;
+                if (product == null)
+                {
+                    product = new Product(productId, ProductType.Consumable);
+                    reason = PurchaseFailureReason.ProductUnavailable;
+                }
+                IStoreListener listener = _listener;
+                Debug.Log("Store: purchase of " + productId + " started");
+                // The stand-in store has no billing: the answer is always unpaid.
+                Engine.After(1f, () => listener.OnPurchaseFailed(product, reason));
+            }
+        }
+    }
+}

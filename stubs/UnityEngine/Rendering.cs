@@ -1,0 +1,31 @@
+// Stand-in for Unity's Sprite, SpriteRenderer and Animator: nothing is drawn or animated; the Animator records the
+// triggers and bools it is given so the example's screen can show them.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Sprite : Object { }
+
+    public class SpriteRenderer : Behaviour
+    {
+        [SerializeField] private Color m_Color = Color.white;
+        public Color color { get { return m_Color; } set { m_Color = value; } }
+    }
+
+    public class Animator : Behaviour
+    {
+        [NonSerialized] private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
+
+        /// <summary>The last trigger set, for display.</summary>
+        public string lastTrigger { get; private set; }
+
+        public void SetTrigger(string name) { lastTrigger = name; }
+
+        public void SetBool(string name, bool value) { _bools[name] = value; }
+
+        public bool GetBool(string name) { return _bools.TryGetValue(name, out bool v) && v; }
+
+        public IEnumerable<KeyValuePair<string, bool>> bools { get { return _bools; } }
+    }
+}
