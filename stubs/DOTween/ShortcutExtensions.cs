@@ -117,7 +117,7 @@ namespace DG.Tweening
                     to = tw.relative ? add(from, endValue) : endValue;
                     if (adjustEnd != null) to = adjustEnd(from, to);
                 },
-                tw => p => set(p <= 0 ? from : p >= duration ? to : lerp(from, to, tw.Fraction(p))));
+                tw => p => set(p >= duration ? to : p <= 0 ? from : lerp(from, to, tw.Fraction(p))));
         }
 
         internal static Tweener Float(UnityEngine.Object target, Func<float> get, Action<float> set, float endValue, float duration)
