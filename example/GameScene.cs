@@ -112,7 +112,7 @@ namespace Example
             var splash = Add<SplashController>(splashCanvas);
             GameObject splashBody = Go("Splash", splashCanvas, false);
             splash.SplashAnimator = Anim(splashBody, "Show", "Hide");
-            Text("SplashTitle", splashBody, "我的90年代");
+            Text("SplashTitle", splashBody, "怀旧问答");
 
             // Main menu, with the one LayoutUpdater.
             Canvas menuCanvas = Cnv("MainMenuCanvas", null, false);
@@ -126,7 +126,7 @@ namespace Example
             layout.Offsets = new Vector4(10, 0, 30, 0);
             GameObject menuBody = Go("MainMenu", menuCanvas, false);
             menu.MainMenuAnimator = Anim(menuBody, "Show", "Hide");
-            Text("GameTitle", menuBody, "我的90年代");
+            Text("GameTitle", menuBody, "怀旧问答");
             Button newGame = MenuButton("NewGameButton", menuBody, "新游戏", menu.StartNewGame);
             Button resume = MenuButton("ContinueButton", menuBody, "继续游戏", menu.ContinueGame);
             MenuButton("SettingsButton", menuBody, "设置", menu.OpenSettingsDialog);

@@ -100,6 +100,7 @@ namespace UnityEngine.Purchasing
     {
         static IStoreListener _listener;
         static StoreController _controller;
+        static object _pendingAnswer; // the purchase still waiting for the store's answer
 
         static UnityPurchasing()
         {
@@ -132,6 +133,7 @@ namespace UnityEngine.Purchasing
             {
                 throw new ArgumentException("No product with id " + productId, nameof(productId));
             }
+            _pendingAnswer = null; // this purchase is answered paid, not declined
             return _listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
 
@@ -165,7 +167,11 @@ namespace UnityEngine.Purchasing
                 IStoreListener listener = _listener;
                 Debug.Log("Store: purchase of " + productId + " started");
                 // The stand-in store has no billing: the answer is always unpaid.
-                Engine.After(1f, () => listener.OnPurchaseFailed(product, reason));
+                object answer = _pendingAnswer = new object();
+                Engine.After(1f, () =>
+                {
+                    if (_pendingAnswer == answer) listener.OnPurchaseFailed(product, reason);
+                });
             }
         }
     }

@@ -1,0 +1,546 @@
+// One test per job in shared/GUIDE.md, played through the example's scene with a player's taps, drags and waits.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using Example;
+using Obdevia.Games.My90s.Core;
+using Obdevia.Games.My90s.Game;
+using Obdevia.Games.My90s.Player;
+using Obdevia.Games.My90s.UI.Utilities;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class JobTests : GameTest
+    {
+        static float X(string name) { return Get<RectTransform>(name).anchoredPosition.x; }
+        static LevelStatus Status(string node) { return Get<LevelNode>(node).Status; }
+        static float Alpha(string name) { return Get<CanvasGroup>(name).alpha; }
+
+        [Fact]
+        public void Job01_StartUp_ShowsSplashThenMenuWithNewGame()
+        {
+            GameScene.Build();
+            Do("wait 0.4");
+            Assert.False(Shown("Splash"));
+            Do("wait 0.2");
+            Assert.Equal("Show", Trigger("Splash"));
+            Assert.False(Get<Canvas>("MainMenuCanvas").enabled);
+            Do("wait 0.5");
+            Assert.True(Get<Canvas>("MainMenuCanvas").enabled);
+            Assert.Equal("Show", Trigger("MainMenu"));
+            Assert.True(Shown("NewGameButton"));
+            Assert.False(Shown("ContinueButton"));
+            Assert.True(Logged("Ad Init: True"));
+            Assert.True(Logged("price: "));
+            Assert.True(Logged("Error: "));
+            foreach (Enum stock in new Enum[] { StockTable.System.SettingsDialog, StockTable.Dialogs.QuickInfoDialog, StockTable.Components.NumberIncrement })
+                Assert.NotNull(Warehouse.Instance.GetStockEntity(stock));
+        }
+
+        [Fact]
+        public void Job02_NewGameAndContinue_SlideInPlayablePageAndFirstTimeMoney()
+        {
+            Build();
+            Do("click NewGameButton", "wait 2");
+            Assert.False(Get<Canvas>("MainMenuCanvas").enabled);
+            Assert.Equal(0, X("LevelPage1"));
+            Assert.Equal("第1关", Text("BottomInfoTitle"));
+            Assert.Equal("开销：1 元 0 角", Text("ExpenseText"));
+            Assert.Equal("新手礼包", Text("AwardTitle"));
+            Assert.Equal(0, Data.MoneyBalance);
+            Do("click AwardOKButton", "wait 2");
+            Assert.Equal(20, Data.MoneyBalance);
+            Assert.True(PlayerPrefs.HasKey("FTMoney"));
+            Assert.Null(Find("AwardDialog"));
+            Assert.Equal("2 元 0 角", Text("MoneyText"));
+
+            Map(12, 0);
+            Assert.Equal(0, X("LevelPage2"));
+            Assert.False(Shown("LevelPage1"));
+            Assert.Equal("第13关", Text("BottomInfoTitle"));
+            Assert.Equal("开销：7 元 0 角", Text("ExpenseText"));
+            Assert.Null(Find("AwardDialog"));
+        }
+
+        [Fact]
+        public void Job03_Map_NodeTapsPagingAndClose()
+        {
+            Map(12, 0);
+            Assert.Equal(LevelStatus.Completed, Status("LevelNode12"));
+            Assert.Equal(LevelStatus.Unlocked, Status("LevelNode13"));
+            Assert.Equal(LevelStatus.Locked, Status("LevelNode14"));
+            Do("click LevelNode11");
+            Assert.Equal("第11关", Text("BottomInfoTitle"));
+            Do("drag MapDragArea 100", "wait 1");
+            Assert.Equal(0, X("LevelPage2"));
+            Do("drag MapDragArea 400", "wait 1");
+            Assert.Equal(0, X("LevelPage1"));
+            Assert.False(Shown("LevelPage2"));
+            Assert.Equal("第10关", Text("BottomInfoTitle"));
+            Do("drag MapDragArea 400", "wait 1");
+            Assert.Equal(0, X("LevelPage1"));
+            Do("drag MapDragArea -400", "wait 1", "drag MapDragArea -400", "wait 1");
+            Assert.Equal(0, X("LevelPage2"));
+            Assert.False(Shown("LevelPage1"));
+            Do("click TopNavCloseButton", "wait 1");
+            Assert.True(Get<Canvas>("MainMenuCanvas").enabled);
+            Assert.False(Shown("LevelMenu"));
+
+            Map(3, 0);
+            Do("drag MapDragArea -400", "wait 1");
+            Assert.Equal(0, X("LevelPage1"));
+            Assert.False(Shown("LevelPage2"));
+        }
+
+        [Fact]
+        public void Job04_EnterLevel_RefusedLowFundsElsePaysThenTutorial()
+        {
+            Build();
+            Do("click NewGameButton", "wait 2", "click StartLevelButton", "wait 2");
+            Assert.Equal("零花钱不够了", Text("LowFundTitle"));
+            Assert.True(Logged("Analytics: OnRunOutOfMoney"));
+            Assert.False(Get<Canvas>("GamePlayCanvas").enabled);
+            Do("click LowFundNoButton", "click AwardOKButton", "wait 2", "click StartLevelButton", "wait 3");
+            Assert.Equal(10, Data.MoneyBalance);
+            Assert.Equal(0, Data.CurrentPlayLevel);
+            Assert.True(Shown("HintPage1"));
+            Assert.True(Shown("TutorialPage1"));
+            Do("click TutorialNextButton", "click TutorialNextButton");
+            Assert.True(Shown("TutorialPage3"));
+            Assert.False(Shown("TutorialPage1"));
+            Do("click TutorialCloseButton", "wait 2");
+            Assert.True(Data.IsTutorialDialogShowed);
+            Assert.Null(Find("TutorialDialog"));
+
+            Map(1, 10);
+            Do("click LevelNode01", "click StartLevelButton", "wait 3");
+            Assert.Equal(10, Data.MoneyBalance);
+            Assert.True(Get<Canvas>("GamePlayCanvas").enabled);
+            Assert.Null(Find("TutorialDialog"));
+        }
+
+        [Fact]
+        public void Job05_MultipleChoiceLevel_RightCompletesWithAwardWrongAndQuitReturn()
+        {
+            Map(0, 30);
+            Do("click LevelNode01", "click StartLevelButton", "wait 3", "click HintNextButton", "wait 1");
+            Assert.True(Shown("HintPrevButton"));
+            Do("click HintNextButton", "wait 2");
+            Assert.False(Shown("HintNextButton"));
+            Assert.Equal(1, Alpha("ChoiceA"));
+            Do("click HintPrevButton", "wait 1");
+            Assert.Equal(0, Alpha("ChoiceA"));
+            Assert.Equal(1, Alpha("HintPage2"));
+            Do("click LevelQuitButton", "wait 3");
+            Assert.False(Get<Canvas>("GamePlayCanvas").enabled);
+            Assert.Equal(-1, Data.CurrentPlayLevel);
+
+            Play("LevelNode01");
+            Do("click ChoiceB", "wait 7");
+            Assert.Equal(1, Alpha("WrongPanel"));
+            Do("click ResultWrongQuitButton", "wait 3");
+            Assert.Equal(0, Data.TotalCompletedLevel);
+            Assert.Equal(LevelStatus.Unlocked, Status("LevelNode01"));
+
+            Play("LevelNode01");
+            Do("click ChoiceA", "wait 7");
+            Assert.Equal(1, Alpha("CorrectPanel"));
+            Assert.Equal(GameScene.Answers[0], Text("ResultTitle"));
+            Do("click ResultCorrectQuitButton", "wait 6");
+            Assert.Equal("恭喜过关", Text("AwardTitle"));
+            Assert.Equal(0, Data.MoneyBalance);
+            Do("click AwardOKButton", "wait 5");
+            Assert.Equal(GameScene.Cost(0) + 10, Data.MoneyBalance);
+            Assert.Equal(1, Data.TotalCompletedLevel);
+            Assert.Equal(LevelStatus.Completed, Status("LevelNode01"));
+            Assert.Equal(LevelStatus.Unlocked, Status("LevelNode02"));
+            Assert.Equal("第2关", Text("BottomInfoTitle"));
+            Assert.StartsWith("小卖部开张了", Text("QuickInfoText"));
+        }
+        /// <summary>Live choices of a kind that the eraser took, all of them wrong ones.</summary>
+        static int Erased<T>(Func<T, bool> erased, Func<T, bool> correct) where T : Component
+        {
+            T[] all = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null && erased(c)).ToArray();
+            Assert.DoesNotContain(all, c => correct(c));
+            return all.Length;
+        }
+
+        [Fact]
+        public void Job06_ScrollMatchLevel_RowsSnapAndConfirmOnlyBothCentredRight()
+        {
+            Map(1, 100);
+            Play("LevelNode02");
+            Do("click TopNextButton", "wait 0.5");
+            Assert.Equal(-182, X("TopContent"), 1);
+            Do("click TopPrevButton", "wait 0.5");
+            Assert.Equal(0, X("TopContent"), 1);
+            Do("drag TopScrollView -200", "wait 0.5");
+            Assert.Equal(-182, X("TopContent"), 1);
+            Do("click ConfirmMatchButton", "wait 5");
+            Assert.Equal(1, Alpha("WrongPanel"));
+            Assert.True(Logged("Analytics: OnFailLevel"));
+            Do("click ResultWrongQuitButton", "wait 3");
+
+            Play("LevelNode02");
+            Do("click TopPrevButton", "wait 0.5", "drag TopScrollView -160", "wait 0.5");
+            Get<GameChoiceScrollMatchGrid>("BottomItem1").EraseThisChoice();
+            Do("click ConfirmMatchButton", "wait 5");
+            Assert.Null(Find("ResultDialog"));
+            Assert.False(Logged("Analytics: OnCompleteLevel"));
+            Do("click BottomNextButton", "wait 0.5", "click ConfirmMatchButton", "wait 5");
+            Assert.Equal(1, Alpha("CorrectPanel"));
+            Assert.True(Logged("Analytics: OnCompleteLevel"));
+        }
+
+        [Fact]
+        public void Job07_Items_EraserAndMemoryBreadInLevelsShakeWhenSpent()
+        {
+            Map(1, 100);
+            Inventory.Instance.GainEraser(6);
+            Inventory.Instance.GainMemoryBread(1);
+            Play("LevelNode01");
+            for (int i = 0; i < 2; i++) Do("click UseEraserButton", "wait 0.5", "click ItemConfirmButton", "wait 1");
+            Assert.Equal(2, Erased<GameChoiceTypeGrid>(c => c.IsErased, c => c.IsCorrectAnswer));
+            Do("click UseEraserButton");
+            Assert.False(Get<Button>("UseEraserButton").interactable);
+            Do("click UseMemoryBreadButton", "wait 0.5");
+            Assert.Equal("记忆面包", Text("ItemTitle"));
+            Do("click ItemConfirmButton", "wait 1");
+            Assert.Equal("额外提示：最后一个字是“机”", Text("ExtraHintText"));
+            Do("click UseMemoryBreadButton");
+            Assert.False(Get<Button>("UseMemoryBreadButton").interactable);
+            Assert.Equal(4, Inventory.Instance.GetEraserInventoryCount());
+            Assert.Equal(0, Inventory.Instance.GetMemoryBreadInventoryCount());
+            Do("wait 1", "click LevelQuitButton", "wait 3");
+
+            Play("LevelNode02");
+            for (int i = 0; i < 3; i++) Do("click UseEraserButton", "wait 0.5", "click ItemConfirmButton", "wait 1");
+            Assert.Equal(3, Erased<GameChoiceScrollMatchGrid>(c => c.IsErased, c => c.IsCorrectAnswer));
+            Do("click UseEraserButton");
+            Assert.False(Get<Button>("UseEraserButton").interactable);
+            Assert.Equal("x 1", Text("EraserCount"));
+            Assert.True(File.Exists(Dir + "/PlayerData/Inventory.dat"));
+        }
+
+        [Fact]
+        public void Job08_Shop_OpensAfterOneLevelBuysItemsLowFundAdShowsIncrement()
+        {
+            Build();
+            Assert.NotNull(Refused("ShopButton"));
+
+            Build(1, 50);
+            Do("click ShopButton", "wait 1");
+            Assert.Equal("Show", Trigger("ShopPanel"));
+            Assert.Equal("5 元 0 角", Text("ShopMoneyText"));
+            Do("click BuyEraserButton", "click BuyMemoryBreadButton");
+            Assert.Equal(0, Data.MoneyBalance);
+            Assert.Equal(1, Inventory.Instance.GetEraserInventoryCount());
+            Assert.Equal(1, Inventory.Instance.GetMemoryBreadInventoryCount());
+            Assert.Equal("x 1", Text("ShopMemoryBreadCount"));
+            Do("click BuyEraserButton", "wait 1.5");
+            Assert.Equal(1, Inventory.Instance.GetEraserInventoryCount());
+            Assert.Equal("零花钱不够了", Text("LowFundTitle"));
+            Do("click LowFundWatchAdButton", "wait 3.2");
+            Assert.Equal(20, Data.MoneyBalance);
+            Assert.Equal("+ 2 元 0 角", Text("NumberIncrementText"));
+            Do("wait 1");
+            Assert.Equal("2 元 0 角", Text("ShopMoneyText"));
+            Do("wait 1", "click ShopCloseButton", "wait 1");
+            Assert.Equal("Hide", Trigger("ShopPanel"));
+            Assert.True(Get<Canvas>("MainMenuCanvas").enabled);
+        }
+
+        [Fact]
+        public void Job09_Gallery_SolvedLevelsShowAnswerAndDetailRestUnknown()
+        {
+            Build();
+            Assert.NotNull(Refused("CollectionDownArrow"));
+
+            Build(2, 0);
+            Do("click CollectionDownArrow", "wait 2");
+            Assert.True(Get<Canvas>("CollectionCanvas").enabled);
+            Assert.Equal(GameScene.Answers[1], Text("KnownAnswerText#2"));
+            Assert.False(Find("Known#3").activeSelf);
+            Assert.True(Find("Unknown#3").activeSelf);
+            Do("click GalleryItemButton#2", "wait 1");
+            Assert.Equal("Show", Trigger("GalleryDetailView"));
+            Assert.Equal(GameScene.Answers[1], Text("DetailTitle"));
+            Do("click GalleryDetailCloseButton", "wait 1");
+            Assert.Equal("Hide", Trigger("GalleryDetailView"));
+            Do("click GalleryCloseButton", "wait 2");
+            Assert.True(Get<Canvas>("MainMenuCanvas").enabled);
+            Assert.False(Get<Canvas>("CollectionCanvas").enabled);
+        }
+
+        [Fact]
+        public void Job10_Settings_TogglesSaveAndMuteSupportUnpaidResetRestarts()
+        {
+            Build();
+            Do("click SettingsButton", "wait 1.5");
+            Assert.False(Shown("ResetProgressButton"));
+            Do("click SFXToggle", "click MusicToggle");
+            Assert.Equal(0, PlayerPrefs.GetInt("SFXToggleValue", 1));
+            Assert.Equal(0, PlayerPrefs.GetInt("MusicToggleValue", 1));
+            Assert.True(SoundRoom.Instance.MuteSFXChannel);
+            Assert.True(Get<AudioSource>("MenuMusicChannel").mute);
+            Assert.True(Shown("SFXToggleOff"));
+            Do("click SupportPurchaseButton", "wait 3");
+            Assert.True(Logged("Error: Product [my90s.iap.supportus], Purchase failed: PaymentDeclined"));
+            Assert.Equal("购买失败", Text("MessageTitle"));
+            Assert.Null(Find("SettingsDialog"));
+            Do("click MessageOKButton", "wait 1.5");
+            Assert.Null(Find("MessageDialog"));
+
+            PlayerPrefs.SetInt("GamePlayedThrough", 1);
+            Build(18, 70);
+            Do("click SettingsButton", "wait 1.5", "click ResetProgressButton", "wait 2");
+            Assert.Equal(0, Data.TotalCompletedLevel);
+            Assert.False(Data.HasGameRecord);
+            Assert.Equal(0, Data.MoneyBalance);
+            Assert.True(Shown("NewGameButton"));
+        }
+
+        [Fact]
+        public void Job11_RewardedAd_PaysTwentyWithDooberThenCooldown()
+        {
+            Map(0, 0);
+            Do("click TopNavWatchAdButton", "wait 1", "click YesButton", "wait 3.2");
+            Assert.Equal(20, Data.MoneyBalance);
+            Assert.True(Shown("Doober"));
+            Do("wait 2");
+            Assert.Null(Find("Doober"));
+            Assert.Null(Find("YesNoDialog"));
+            Assert.Equal("2 元 0 角", Text("MoneyText"));
+            Assert.Matches("^(4 : 5\\d|5 : 00)$", Text("AdTimerText"));
+            Assert.True(Shown("AdTimerFrame"));
+            Assert.NotNull(Refused("TopNavWatchAdButton"));
+        }
+
+        [Fact]
+        public void Job12_RestartButton_NoKeepsYesRestarts()
+        {
+            Build(3, 40);
+            Do("click RestartButton", "wait 1");
+            Assert.Equal("重新开始", Text("YesNoTitle"));
+            Do("click NoButton", "wait 1.5", "click RestartButton", "wait 1");
+            Assert.Equal(3, Data.TotalCompletedLevel);
+            Do("click YesButton", "wait 2");
+            Assert.Equal(0, Data.TotalCompletedLevel);
+            Assert.Equal(0, Data.MoneyBalance);
+            Assert.False(Data.HasGameRecord);
+            Assert.True(Shown("NewGameButton"));
+            Assert.False(Shown("ContinueButton"));
+        }
+        [Fact]
+        public void Job13_AllLevelsDone_PlayedThroughDialog()
+        {
+            Map(17, 500);
+            Play("LevelNode18");
+            Do("click TopNextButton", "wait 0.5", "click BottomNextButton", "wait 0.5", "click ConfirmMatchButton", "wait 5");
+            Do("click ResultCorrectQuitButton", "wait 6", "click AwardOKButton", "wait 4");
+            Assert.Equal(500 - GameScene.Cost(17) + GameScene.Cost(17) + 10, Data.MoneyBalance);
+            Assert.Equal(18, Data.TotalCompletedLevel);
+            Assert.True(PlayerPrefs.HasKey("GamePlayedThrough"));
+            Assert.Equal("全部通关", Text("MessageTitle"));
+            Do("click MessageOKButton", "wait 2");
+            Assert.Null(Find("MessageDialog"));
+            Assert.Equal(LevelStatus.Completed, Status("LevelNode18"));
+        }
+
+        [Fact]
+        public void Job14_DebugPanel_MoneyAndZoneOneUnlock()
+        {
+            Map(0, 0);
+            Do("click DebugButton");
+            Assert.True(Shown("DebugPanel"));
+            Do("click DebugMoreMoneyButton");
+            Assert.Equal(500, Data.MoneyBalance);
+            Assert.Equal("50 元 0 角", Text("MoneyText"));
+            Assert.False(Shown("DebugPanel"));
+            Do("click DebugButton", "click DebugZeroMoneyButton");
+            Assert.Equal(0, Data.MoneyBalance);
+            Do("click DebugButton", "click DebugUnlockZoneOneButton", "wait 1");
+            Assert.Equal(10, Data.TotalCompletedLevel);
+            Assert.True(Get<Canvas>("MainMenuCanvas").enabled);
+            Do("click DebugCloseButton", "click ContinueButton", "wait 2");
+            Assert.Equal(LevelStatus.Unlocked, Status("LevelNode11"));
+            Assert.Equal(0, X("LevelPage2"));
+        }
+
+        static string[] Sfx()
+        {
+            return Engine.Objects.Where(g => g.name == "SFXChannel").Select(g => g.GetComponent<AudioSource>())
+                .Where(a => a.isPlaying).Select(a => a.clip.name).ToArray();
+        }
+
+        [Fact]
+        public void Job15_Sound_EffectsOnShortChannelsMusicFadesMutedSilent()
+        {
+            Map(0, 20);
+            AudioSource theme = Get<AudioSource>("MenuMusicChannel"), field = Get<AudioSource>("PlayFieldMusicChannel");
+            Assert.True(theme.isPlaying);
+            Assert.False(field.isPlaying);
+            Do("click TopNavWatchAdButton");
+            Assert.Equal(new[] { "ClickSFX" }, Sfx());
+            Do("wait 1", "click NoButton");
+            Assert.Equal(new[] { "CloseSFX" }, Sfx());
+            Do("wait 1");
+            Assert.Null(Find("SFXChannel"));
+            Play("LevelNode01");
+            Assert.False(theme.isPlaying);
+            Assert.True(field.isPlaying);
+            Assert.Equal(1, field.volume);
+            Do("click ChoiceA");
+            Assert.Contains("SelectSFX", Sfx());
+            for (int i = 0; i < 80 && Find("ResultDialog") == null; i++) Do("wait 0.1");
+            Assert.Contains("CorrectSFX", Sfx());
+            Do("click ResultCorrectQuitButton", "wait 3");
+            Assert.True(theme.isPlaying);
+            Assert.Equal(1, theme.volume);
+            Assert.False(field.isPlaying);
+
+            PlayerPrefs.SetInt("SFXToggleValue", 0);
+            PlayerPrefs.SetInt("MusicToggleValue", 0);
+            Build();
+            Assert.True(Get<AudioSource>("MenuMusicChannel").mute);
+            Do("click SettingsButton");
+            Assert.Empty(Sfx());
+        }
+
+        static void WaitFor(string line)
+        {
+            for (int i = 0; i < 300 && !Logged(line); i++) { Do("wait 0.05"); Thread.Sleep(10); }
+        }
+
+        [Fact]
+        public void Job16_BundleConfig_NewVersionSameVersionAndNoServer()
+        {
+            var listener = new HttpListener();
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            string version = "0.4.0";
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    try
+                    {
+                        var context = listener.GetContext();
+                        byte[] body = System.Text.Encoding.UTF8.GetBytes("{\"BundleConfig\":{\"Version\":\"" + version + "\"}}");
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                    catch (Exception) { }
+                }
+            });
+            try
+            {
+                Environment.SetEnvironmentVariable("BUNDLE_CONFIG_URL", "http://127.0.0.1:" + port + "/config");
+                GameScene.Build();
+                WaitFor("New Version detected: 0.4.0");
+                Assert.True(Logged("New Version detected: 0.4.0"));
+                GameScene.Build();
+                WaitFor("Local bundle config loaded: 0.4.0");
+                Do("wait 1");
+                Assert.Single(UnityEngine.Debug.Lines.FindAll(l => l.StartsWith("New Version detected")));
+                version = "0.5.0";
+                GameScene.Build();
+                WaitFor("New Version detected: 0.5.0");
+                Assert.True(Logged("New Version detected: 0.5.0"));
+            }
+            finally { listener.Stop(); }
+            Environment.SetEnvironmentVariable("BUNDLE_CONFIG_URL", "http://127.0.0.1:9/none");
+            GameScene.Build();
+            WaitFor("Error: ");
+            Assert.True(Logged("Error: "));
+        }
+
+        [Fact]
+        public void Job17_Restart_KeepsMoneyProgressSettingsAdTimeAndItems()
+        {
+            Build(2, 0);
+            Do("click SettingsButton", "wait 1.5", "click MusicToggle", "click SettingsCloseButton", "wait 1.5");
+            Do("click ContinueButton", "wait 2", "click TopNavWatchAdButton", "wait 1", "click YesButton", "wait 4");
+            Inventory.Instance.GainEraser(2);
+            long adTick = Data.LastWatchAdTick;
+
+            Engine.NewScene();
+            GameScene.Build();
+            Do("wait 2");
+            Assert.True(Shown("ContinueButton"));
+            Assert.Equal(20, Data.MoneyBalance);
+            Assert.Equal(adTick, Data.LastWatchAdTick);
+            Assert.True(Get<AudioSource>("MenuMusicChannel").mute);
+            Assert.Equal(2, Inventory.Instance.GetEraserInventoryCount());
+            Do("click ContinueButton", "wait 2");
+            Assert.Equal(LevelStatus.Unlocked, Status("LevelNode03"));
+            Assert.False(Get<Button>("TopNavWatchAdButton").interactable);
+        }
+
+        [Fact]
+        public void Job18_LayoutAndClickEffects_RectFitsEffectsVanish()
+        {
+            Build();
+            RectTransform background = Get<RectTransform>("MenuBackground"), safe = Get<RectTransform>("SafeArea");
+            Vector4 o = safe.GetComponent<LayoutUpdater>().Offsets;
+            Assert.NotEqual(0, o.x + o.z);
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(safe.sizeDelta + new Vector2(o.y + o.w, o.x + o.z), background.sizeDelta);
+                Assert.Equal(safe.anchoredPosition + new Vector2(o.w - o.y, o.x - o.z) / 2, background.anchoredPosition);
+                safe.sizeDelta = new Vector2(500, 900);
+            }
+            Do("click SettingsButton");
+            Assert.NotNull(Find("MenuClickEffect"));
+            Do("wait 2.9");
+            Assert.NotNull(Find("MenuClickEffect"));
+            Do("wait 0.2");
+            Assert.Null(Find("MenuClickEffect"));
+        }
+
+        static Vector3 At(string name) { return Find(name).transform.position; }
+
+        [Fact]
+        public void Job19_BasicsScene_CubesMoveRelativeAndYoyoForever()
+        {
+            DemoScenes.BuildBasics();
+            Do("wait 1");
+            Assert.Equal(new Vector3(-5, 2, 0), At("CubeA"));
+            Assert.Equal(new Vector3(1, 1, 0), At("CubeB"));
+            Do("wait 1");
+            Assert.Equal(new Vector3(-3, 0, 0), At("CubeA"));
+            Assert.Equal(new Vector3(3, -1, 0), At("CubeB"));
+            Do("wait 9");
+            Assert.Equal(new Vector3(-5, 2, 0), At("CubeA"));
+        }
+
+        [Fact]
+        public void Job20_SequencesScene_TwoSecondStepsFourYoyoLoopsEndAtStart()
+        {
+            DemoScenes.BuildSequences();
+            Do("wait 1.5");
+            Assert.Equal(2, At("Cube").y, 3);
+            Assert.InRange(At("Cube").x, 0.5f, 3.9f);
+            Do("wait 0.5");
+            Assert.Equal(new Vector3(4, 2, 0), At("Cube"));
+            Assert.Equal(0.2f, Find("Cube").transform.localScale.y, 3);
+            Assert.Equal(135, Find("Cube").transform.rotation.eulerAngles.y, 1);
+            Do("wait 2");
+            Assert.Equal(Vector3.zero, At("Cube"));
+            Do("wait 2");
+            Assert.Equal(new Vector3(4, 2, 0), At("Cube"));
+            Do("wait 4", "wait 1");
+            Assert.Equal(Vector3.zero, At("Cube"));
+            Assert.Equal(1, Find("Cube").transform.localScale.y, 3);
+        }
+    }
+}
