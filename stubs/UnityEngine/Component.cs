@@ -18,7 +18,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -59,8 +58,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
     }
 
     public class ScriptableObject : Object

@@ -13,8 +13,6 @@ namespace UnityEngine
 
         internal List<Component> Components { get { return _components; } }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, true)
         {
             foreach (Type t in components)
@@ -103,16 +101,6 @@ namespace UnityEngine
                 if (!c.destroyed && c is T found) result.Add(found);
             }
             for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), includeInactive, result);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
         }
     }
 }

@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { _bools[name] = value; }
 
-        public bool GetBool(string name) { return _bools.TryGetValue(name, out bool v) && v; }
-
         public IEnumerable<KeyValuePair<string, bool>> bools { get { return _bools; } }
     }
 }
