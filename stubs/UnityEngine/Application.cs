@@ -19,7 +19,6 @@ namespace UnityEngine
                 {
                     path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuizGame");
                 }
-                Directory.CreateDirectory(path);
                 return path;
             }
         }

@@ -30,7 +30,11 @@ namespace UnityEngine
             }
         }
 
-        static void Save() { File.WriteAllText(_file, JsonSerializer.Serialize(_store)); }
+        static void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(_file));
+            File.WriteAllText(_file, JsonSerializer.Serialize(_store));
+        }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
