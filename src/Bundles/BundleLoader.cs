@@ -36,9 +36,8 @@ namespace Obdevia.Games.My90s.Bundles
         {
             DownloadHandler request = _bundleRequest.downloadHandler;
             yield return _bundleRequest.SendWebRequest(); //kick off a web request
-            // Only network errors stop here. An HTTP error status still falls through, and its
-            // body gets saved as the bundle.
-            if (_bundleRequest.isNetworkError)
+            // A network error or an HTTP error status stops here, before anything is saved.
+            if (_bundleRequest.isNetworkError || _bundleRequest.isHttpError)
             {
                 Debug.Log("Error: " + _bundleRequest.error);
                 yield break;
@@ -62,8 +61,11 @@ namespace Obdevia.Games.My90s.Bundles
                 // The same path is reloaded, so localBundle now refers to the freshly written
                 // download.
                 yield return LoadAssetBundleFromPath(GetBundlePath(AssetBundleList.BundleConfig));
-                // If the download cannot be loaded as a bundle, localBundle is null or still
-                // refers to the unloaded old bundle, and this call fails.
+                // A download that cannot be loaded as a bundle ends the check here.
+                if (localBundle == null)
+                {
+                    yield break;
+                }
                 BundleConfig config = localBundle.LoadAsset<BundleConfig>("BundleConfig");
                 localBundle.Unload(false);
 

@@ -511,6 +511,7 @@ namespace Obdevia.Games.My90s.Game {
             // The inventory panel starts off here; CreateLevel enables it after it builds the
             // fields.
             _gameInventoryPanel.gameObject.SetActive(false);
+            _gameExtraHintPanel.MyAnimator.gameObject.SetActive(false);
         }
 
         private void ReEnableMainGraphicRaycaster() {

@@ -129,10 +129,10 @@ namespace Obdevia.Games.My90s.Game {
             List<GameChoiceScrollMatchGrid> targetList = topOrBtm == 0 ? _topScrollMatchGrids : _btmScrollMatchGrids;
             // random one child to delete
             GameChoiceScrollMatchGrid matchToCut = null;
-            // Draws until it hits a wrong, not yet erased choice; if the chosen list has none
-            // left, this never ends.
+            // Draws over the real items only (the empty spacers at both ends are skipped) until it
+            // hits a wrong, not yet erased choice.
             do {
-                int indexToDisable = UnityEngine.Random.Range(0, targetList.Count);
+                int indexToDisable = UnityEngine.Random.Range(1, targetList.Count - 1);
                 matchToCut = targetList[indexToDisable];
             } while (_disabledChoices.Contains(matchToCut.transform) || matchToCut.IsCorrectAnswer || matchToCut.IsErased);
             // then take the transform of that child and add to disabled list

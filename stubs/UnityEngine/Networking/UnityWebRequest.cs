@@ -20,6 +20,8 @@ namespace UnityEngine.Networking
         public bool isDone { get; private set; }
         /// <summary>True when no answer came: connection failure, DNS, timeout. An HTTP error status is not one.</summary>
         public bool isNetworkError { get; private set; }
+        /// <summary>True when the server answered with an HTTP status of 400 or more.</summary>
+        public bool isHttpError { get; private set; }
         public string error { get; private set; }
 
         UnityWebRequestAsyncOperation _operation;
@@ -50,8 +52,9 @@ namespace UnityEngine.Networking
                 using (HttpResponseMessage response = await Client.GetAsync(url).ConfigureAwait(false))
                 {
                     downloadHandler.data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    if (!response.IsSuccessStatusCode)
+                    if ((int)response.StatusCode >= 400)
                     {
+                        isHttpError = true;
                         error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
                 }
