@@ -92,8 +92,6 @@ namespace Example
             string url = Environment.GetEnvironmentVariable("BUNDLE_CONFIG_URL");
             if (!string.IsNullOrEmpty(url)) bundles.BundleConfigURL = url;
             var game = Add<GameController>(Go("GameController", managers));
-            var transition = Add<TransitionController>(Go("Transition", null));
-            transition.TransitionImage = Add<SpriteRenderer>(Go("TransitionImage", transition));
 
             // Warehouse's Resources prefabs.
             Resources.Register("Data/Prefabs/System/SYS_SettingsDialog", SettingsPrefab());
@@ -204,7 +202,7 @@ namespace Example
             extra.MyAnimator = Anim(extraBody);
             extra.HintText = Text("ExtraHintText", extraBody, "");
             Set(play, "_gameExtraHintPanel", extra);
-            Set(play, "m_Shroud", Img("Shroud", playCanvas, false));
+            Set(play, "m_Shroud", Mask("Shroud", playCanvas, false));
             Set(play, "m_ResultDialogPrefab", ResultPrefab());
 
             // The gallery.
@@ -305,6 +303,10 @@ namespace Example
             Btn("DebugZeroMoneyButton", panel, "零花钱清零", panel.ResetMoneyToZero);
             Btn("DebugCloseButton", panel, "关闭", panel.CloseDebugPanel);
             debug.DebugPanelPrefab = debugRoot.transform;
+
+            // The transition cover, drawn over every other canvas.
+            Canvas cover = Cnv("TransitionCanvas");
+            Add<TransitionController>(cover).TransitionImage = Add<SpriteRenderer>(Mask("TransitionImage", cover));
         }
 
         static DialogMessageCapsule Msg(string title, string message, string yes, string no = "")
@@ -370,8 +372,8 @@ namespace Example
             else
             {
                 item.LevelType = GameLevelType.ScrollMatch;
-                string[] top = { others[0], answer, others[1] }, bottom = { "八十年代", "九十年代", "两千年后" };
-                for (int k = 0; k < 3; k++)
+                string[] top = { others[0], answer, others[1], others[2] }, bottom = { "八十年代", "九十年代", "两千年后", "七十年代" };
+                for (int k = 0; k < 4; k++)
                 {
                     item.TopScrollMatchPrefabs.Add(MatchItem("TopItem" + (k + 1), top[k], k == 1));
                     item.BottomScrollMatchPrefabs.Add(MatchItem("BottomItem" + (k + 1), bottom[k], k == 1));
@@ -418,19 +420,19 @@ namespace Example
             return go.transform;
         }
 
-        /// <summary>One scroll row: a view two items wide over content five items wide (three steps of 182),
+        /// <summary>One scroll row: a view three items wide over content six items wide (three steps of 182),
         /// its prev / next buttons, and an EventTrigger whose EndDrag snaps the row.</summary>
         static CanvasGroup Row(string side, GameObject field, float y, UnityAction prev, UnityAction next, UnityAction<BaseEventData> endDrag, out ScrollRect scroll)
         {
             GameObject row = Go(side + "ScrollRow", field);
             Rect(row, 0, y);
             GameObject viewGo = Go(side + "ScrollView", row);
-            Rect(viewGo, 0, 0, 2 * 182, 182);
+            Rect(viewGo, 0, 0, 3 * 182, 182);
             Add<Image>(viewGo);
             scroll = Add<ScrollRect>(viewGo);
             GameObject content = Go(side + "Content", viewGo);
             Add<RowLayout>(content);
-            scroll.content = Rect(content, 0, 0, 5 * 182, 182);
+            scroll.content = Rect(content, 0, 0, 6 * 182, 182);
             var entry = new EventTrigger.Entry { eventID = EventTriggerType.EndDrag };
             UnityEventTools.AddPersistentListener(entry.callback, endDrag);
             Add<EventTrigger>(viewGo).triggers.Add(entry);
@@ -545,7 +547,8 @@ namespace Example
             var dialog = Add<T>(go);
             dialog.DialogCanvasGroup = Group(go, false);
             Anim(go, "Pop", "Dismiss", dialog.DialogCanvasGroup);
-            dialog.DialogMask = Img(name + "Mask", go);
+            go.GetComponent<AnimClip>().BlocksWhenHidden = true;
+            dialog.DialogMask = Mask(name + "Mask", go);
             return dialog;
         }
 
@@ -618,12 +621,12 @@ namespace Example
         {
             var d = Dialog<SettingsDialog>("SettingsDialog");
             Text("SettingsTitle", d, "设置");
-            d.DialogBlocker = Img("DialogBlocker", d, false);
-            d.SupportPurchaseButton = Btn("SupportPurchaseButton", d, "支持我们（30元）");
+            d.SupportPurchaseButton = Btn("SupportPurchaseButton", d, "支持我们（6元）");
             d.CloseButton = Btn("SettingsCloseButton", d, "关闭");
             d.ResetGameProgressButton = Btn("ResetProgressButton", d, "重置进度");
             d.SFXToggle = MakeToggle("SFXToggle", d, "音效", d.onSFXToggled, out d.SFXOn, out d.SFXOff);
             d.MusicToggle = MakeToggle("MusicToggle", d, "音乐", d.onMusicToggled, out d.MusicOn, out d.MusicOff);
+            d.DialogBlocker = Mask("DialogBlocker", d, false);
             return d.gameObject;
         }
 

@@ -137,23 +137,14 @@ namespace Example
             if (canvas != null && !canvas.enabled) return;
             var group = go.GetComponent<CanvasGroup>();
             if (group != null && group.enabled) alpha *= group.alpha;
-            if (alpha < 0.01f || OffScreen(t as RectTransform)) return;
+            if (alpha < 0.01f || PlayerInput.OffScreen(t as RectTransform)) return;
             string line = Describe(go);
             if (line != null) sb.Append(' ', 2 * depth).Append(line).Append('\n');
+            if (go.GetComponent<GameChoiceScrollMatchGrid>()?.IsErased == true) return;
             foreach (Transform child in t)
             {
                 if (!(child.name == "Path" && go.GetComponent<LevelNode>() != null)) Walk(child, line != null ? depth + 1 : depth, alpha, sb);
             }
-        }
-
-        /// <summary>A sized rect wholly outside the screen can't be seen: the canvases are 576 x 1024 units (the game's
-        /// reference size), centred on the origin.</summary>
-        static bool OffScreen(RectTransform r)
-        {
-            if (r == null || r.sizeDelta.x == 0 || r.sizeDelta.y == 0) return false;
-            Vector3 p = r.position;
-            const float w = 288, h = 512;
-            return p.x - r.sizeDelta.x / 2 >= w || p.x + r.sizeDelta.x / 2 <= -w || p.y - r.sizeDelta.y / 2 >= h || p.y + r.sizeDelta.y / 2 <= -h;
         }
 
         static TMP_Text LabelOf(GameObject go)
@@ -178,7 +169,8 @@ namespace Example
                 if (label != null && label.enabled && label.text != "" && label.transform.localScale.x != 0 && label.gameObject.activeSelf) s += " " + label.text;
                 if (toggle != null) s += toggle.isOn ? " (on)" : " (off)";
                 if (!(button != null ? button.interactable : toggle.interactable)) s += " (disabled)";
-                else if (NoInput(go)) s += " (no input)";
+                else if (PlayerInput.Reach(go, true) != null) s += " (no input)";
+                else if (PlayerInput.Cover(go) != null) s += " (covered)";
                 var node = go.GetComponent<LevelNode>();
                 if (node != null) s += " " + node.Status + PathState(node);
                 parts.Add(s);
@@ -189,6 +181,8 @@ namespace Example
             if (text != null && text.enabled && text.text != "" && !isLabel) parts.Add(go.name + ": " + text.text.Replace("\n", "\\n"));
             var anim = go.GetComponent<Animator>();
             if (anim != null && (anim.lastTrigger != null || anim.bools.Any(b => b.Value))) parts.Add(go.name + " " + AnimState(anim));
+            var match = go.GetComponent<GameChoiceScrollMatchGrid>();
+            if (match != null && match.IsErased) parts.Add(go.name + " (erased)");
             var sprite = go.GetComponent<SpriteRenderer>();
             if (sprite != null && sprite.enabled) parts.Add(go.name + " (sprite, alpha " + F(sprite.color.a) + ")");
             return parts.Count == 0 ? null : string.Join("  ", parts);
@@ -211,27 +205,6 @@ namespace Example
             return "{" + string.Join(", ", s) + "}";
         }
 
-        /// <summary>True when a tap could not reach the object: a CanvasGroup above blocks it, the nearest Canvas or its
-        /// raycaster is off, or its own graphic is no raycast target.</summary>
-        static bool NoInput(GameObject go)
-        {
-            var graphic = go.GetComponent<Graphic>();
-            if (graphic != null && !graphic.raycastTarget) return true;
-            bool canvasSeen = false;
-            for (Transform t = go.transform; t != null; t = t.parent)
-            {
-                var g = t.GetComponent<CanvasGroup>();
-                if (g != null && g.enabled && (!g.blocksRaycasts || !g.interactable)) return true;
-                var c = t.GetComponent<Canvas>();
-                if (c != null && !canvasSeen)
-                {
-                    canvasSeen = true;
-                    var r = t.GetComponent<GraphicRaycaster>();
-                    if (!c.enabled || r == null || !r.enabled) return true;
-                }
-            }
-            return false;
-        }
         #endregion
 
         #region show

@@ -7,8 +7,6 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription,
     }
 
     public interface IPurchasingModule
@@ -33,27 +31,17 @@ namespace UnityEngine.Purchasing
         public const string Name = "MacAppStore";
     }
 
-    /// <summary>Store-specific product ids keyed by store name.</summary>
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    /// <summary>Store-specific product ids: the stand-in store needs none, so Add keeps nothing (IEnumerable only
+    /// so that a collection initializer can call Add).</summary>
+    public class IDs : IEnumerable
     {
-        readonly Dictionary<string, string> _idByStore = new Dictionary<string, string>();
-
         public void Add(string id, params string[] stores)
         {
-            foreach (string store in stores)
-            {
-                _idByStore[store] = id;
-            }
-        }
-
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator()
-        {
-            return _idByStore.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return GetEnumerator();
+            yield break;
         }
     }
 
@@ -69,7 +57,7 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
             Products.RemoveAll(p => p.definition.id == id);
-            Products.Add(new Product(id, type));
+            Products.Add(new Product(id));
             return this;
         }
     }

@@ -8,24 +8,17 @@ namespace UnityEngine.Purchasing
 {
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown,
     }
 
     public enum PurchaseProcessingResult
     {
         Complete,
-        Pending,
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
         ProductUnavailable,
-        UserCancelled,
         PaymentDeclined,
-        Unknown,
     }
 
     public interface IExtensionProvider
@@ -49,12 +42,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public ProductType type { get; }
 
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -70,9 +61,9 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
 
-        public Product(string id, ProductType type)
+        public Product(string id)
         {
-            definition = new ProductDefinition(id, type);
+            definition = new ProductDefinition(id);
         }
     }
 
@@ -88,12 +79,6 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        public Product purchasedProduct { get; }
-
-        public PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
     }
 
     public static class UnityPurchasing
@@ -128,13 +113,12 @@ namespace UnityEngine.Purchasing
             {
                 throw new InvalidOperationException("UnityPurchasing is not initialised.");
             }
-            Product product = _controller.Find(productId);
-            if (product == null)
+            if (_controller.Find(productId) == null)
             {
                 throw new ArgumentException("No product with id " + productId, nameof(productId));
             }
             _pendingAnswer = null; // this purchase is answered paid, not declined
-            return _listener.ProcessPurchase(new PurchaseEventArgs(product));
+            return _listener.ProcessPurchase(new PurchaseEventArgs());
         }
 
         class ExtensionProvider : IExtensionProvider
@@ -161,7 +145,7 @@ namespace UnityEngine.Purchasing
                 PurchaseFailureReason reason = PurchaseFailureReason.PaymentDeclined;
                 if (product == null)
                 {
-                    product = new Product(productId, ProductType.Consumable);
+                    product = new Product(productId);
                     reason = PurchaseFailureReason.ProductUnavailable;
                 }
                 IStoreListener listener = _listener;

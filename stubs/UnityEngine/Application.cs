@@ -27,7 +27,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; }
     }
 
     /// <summary>A fixed portrait phone screen.</summary>

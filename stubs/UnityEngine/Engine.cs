@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly List<PendingDestroy> _destroys = new List<PendingDestroy>();
         static readonly Dictionary<(Type, string, int), MethodInfo> _methods = new Dictionary<(Type, string, int), MethodInfo>();
         static long _order;
+        static double _time; // summed in double, so Time.time keeps whole frames over a long run
         static bool _endOfFrame;
 
         public static event Action<float> Tweening;
@@ -35,8 +36,8 @@ namespace UnityEngine
         public static void Step()
         {
             float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
-            Time.deltaTime = dt;
-            Time.time += dt;
+            _time += dt;
+            Time.time = (float)_time;
             FrameCount++;
             foreach (MonoBehaviour mb in _behaviours.ToArray())
             {
@@ -61,8 +62,8 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            float end = Time.time + seconds - 0.0001f;
-            while (Time.time < end) Step();
+            int frames = Mathf.RoundToInt(seconds * (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60));
+            for (int i = 0; i < frames; i++) Step();
         }
 
         public static void NewScene()
@@ -74,6 +75,7 @@ namespace UnityEngine
             _coroutines.Clear();
             _destroys.Clear();
             Time.time = 0;
+            _time = 0;
             FrameCount = 0;
             Guard(() => SceneReset?.Invoke());
         }
@@ -135,6 +137,7 @@ namespace UnityEngine
             foreach (Component c in go.Components.ToArray())
             {
                 if (c is MonoBehaviour mb && mb.awoken && mb.enabled) Send(mb, "OnDisable");
+                else if (c is Animator animator) animator.Rebind();
             }
             for (int i = 0; i < go.transform.childCount; i++)
             {

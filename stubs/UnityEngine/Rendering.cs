@@ -1,5 +1,5 @@
 // Stand-in for Unity's Sprite, SpriteRenderer and Animator: nothing is drawn or animated; the Animator records the
-// triggers and bools it is given so the example's screen can show them.
+// triggers and bools it is given so the example's screen can show them, and forgets them when its object is deactivated.
 using System;
 using System.Collections.Generic;
 
@@ -20,10 +20,18 @@ namespace UnityEngine
         /// <summary>The last trigger set, for display.</summary>
         public string lastTrigger { get; private set; }
 
-        public void SetTrigger(string name) { lastTrigger = name; }
+        // An Animator whose object is inactive plays nothing and keeps nothing it is given, as in Unity.
+        public void SetTrigger(string name) { if (isActiveAndEnabled) lastTrigger = name; }
 
-        public void SetBool(string name, bool value) { _bools[name] = value; }
+        public void SetBool(string name, bool value) { if (isActiveAndEnabled) _bools[name] = value; }
 
         public IEnumerable<KeyValuePair<string, bool>> bools { get { return _bools; } }
+
+        /// <summary>Back to the default state, as Unity does when the Animator's object is deactivated.</summary>
+        internal void Rebind()
+        {
+            lastTrigger = null;
+            _bools.Clear();
+        }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value, true); }
         }
 
         public int childCount { get { return _children.Count; } }
@@ -42,7 +41,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
         }
 
         public void SetParent(Transform p) { SetParent(p, true); }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems.EventTrigger, drag events only: each drag event invokes the entries of its type.
+// Stand-in for Unity's UnityEngine.EventSystems.EventTrigger, the end of a drag only: OnEndDrag invokes the EndDrag entries.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -7,12 +7,10 @@ namespace UnityEngine.EventSystems
 {
     public enum EventTriggerType
     {
-        BeginDrag,
-        Drag,
         EndDrag,
     }
 
-    public class EventTrigger : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class EventTrigger : MonoBehaviour, IEndDragHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData> { }
@@ -20,7 +18,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.BeginDrag;
+            public EventTriggerType eventID = EventTriggerType.EndDrag;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -29,7 +27,6 @@ namespace UnityEngine.EventSystems
         public List<Entry> triggers
         {
             get { return m_Delegates; }
-            set { m_Delegates = value; }
         }
 
         private void Fire(EventTriggerType id, BaseEventData eventData)
@@ -39,10 +36,6 @@ namespace UnityEngine.EventSystems
                 if (entry.eventID == id && entry.callback != null) entry.callback.Invoke(eventData);
             }
         }
-
-        public void OnBeginDrag(PointerEventData eventData) { Fire(EventTriggerType.BeginDrag, eventData); }
-
-        public void OnDrag(PointerEventData eventData) { Fire(EventTriggerType.Drag, eventData); }
 
         public void OnEndDrag(PointerEventData eventData) { Fire(EventTriggerType.EndDrag, eventData); }
     }

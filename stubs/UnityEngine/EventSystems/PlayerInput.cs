@@ -22,7 +22,7 @@ namespace UnityEngine.EventSystems
             if (!target.activeInHierarchy) return target.name + " is not active";
             if (!selectable.enabled) return target.name + "'s " + (button != null ? "button" : "toggle") + " is disabled";
             if (!selectable.interactable) return target.name + " is not interactable";
-            string reason = Reach(target, true);
+            string reason = Reach(target, true) ?? Hidden(target);
             if (reason != null) return reason;
 
             try
@@ -44,7 +44,7 @@ namespace UnityEngine.EventSystems
             if (target == null) return "no such object";
             if (!target.activeInHierarchy) return target.name + " is not active";
             if (Handlers(target).Count == 0) return target.name + " has no drag handler";
-            string reason = Reach(target, false);
+            string reason = Reach(target, false) ?? Hidden(target);
             if (reason != null) return reason;
 
             var data = new PointerEventData();
@@ -75,7 +75,7 @@ namespace UnityEngine.EventSystems
 
         // The checks a raycast makes on the way from the target up to its canvas. A tap also needs every
         // canvas group to be interactable.
-        private static string Reach(GameObject target, bool tap)
+        public static string Reach(GameObject target, bool tap)
         {
             Graphic graphic = target.GetComponent<Graphic>();
             if (graphic != null && !graphic.enabled) return target.name + "'s graphic is disabled";
@@ -105,6 +105,67 @@ namespace UnityEngine.EventSystems
             }
             if (nearest == null) return target.name + " is under no canvas";
             return null;
+        }
+
+        // A finger can't touch what lies wholly off screen, nor what a raycast target drawn in front of it hides.
+        private static string Hidden(GameObject target)
+        {
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                if (OffScreen(t as RectTransform)) return target.name + " is off screen";
+            }
+            GameObject cover = Cover(target);
+            return cover == null ? null : target.name + " is covered by " + cover.name;
+        }
+
+        // A sized rect wholly outside the screen: the canvases are 576 x 1024 units (the game's reference size),
+        // centred on the origin. A rect of no size counts as on screen.
+        public static bool OffScreen(RectTransform r)
+        {
+            if (r == null || r.sizeDelta.x == 0 || r.sizeDelta.y == 0) return false;
+            Vector3 p = r.position;
+            const float w = 288, h = 512;
+            return p.x - r.sizeDelta.x / 2 >= w || p.x + r.sizeDelta.x / 2 <= -w || p.y - r.sizeDelta.y / 2 >= h || p.y + r.sizeDelta.y / 2 <= -h;
+        }
+
+        // The raycast target that catches a touch at the target's position before it, or null: an active, enabled
+        // Graphic taking raycasts (its canvas, raycaster and canvas groups let them through), outside the target,
+        // whose sized rect holds the target's position, drawn after it. Root canvases draw in the scene's order,
+        // each one's hierarchy in order.
+        public static GameObject Cover(GameObject target)
+        {
+            var drawn = new List<GameObject>();
+            foreach (GameObject root in Engine.Objects)
+            {
+                if (root.transform.parent == null && root.GetComponent<Canvas>() != null) Collect(root.transform, drawn);
+            }
+            Vector3 at = target.transform.position;
+            for (int i = drawn.Count - 1; i > drawn.IndexOf(target); i--)
+            {
+                GameObject go = drawn[i];
+                Graphic graphic = go.GetComponent<Graphic>();
+                if (graphic == null || !go.activeInHierarchy || Inside(go.transform, target.transform)) continue;
+                RectTransform r = graphic.rectTransform;
+                Vector3 p = r.position;
+                if (Mathf.Abs(at.x - p.x) * 2 >= r.sizeDelta.x || Mathf.Abs(at.y - p.y) * 2 >= r.sizeDelta.y) continue;
+                if (Reach(go, false) == null) return go;
+            }
+            return null;
+        }
+
+        private static void Collect(Transform t, List<GameObject> drawn)
+        {
+            drawn.Add(t.gameObject);
+            for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), drawn);
+        }
+
+        private static bool Inside(Transform t, Transform ancestor)
+        {
+            for (; t != null; t = t.parent)
+            {
+                if (t == ancestor) return true;
+            }
+            return false;
         }
 
         // The enabled behaviours on the target itself that take any drag event.

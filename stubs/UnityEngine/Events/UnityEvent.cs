@@ -1,8 +1,9 @@
-// Stand-in for Unity's UnityEngine.Events: runtime listeners, plus persistent calls (target + method name, as the
-// scene's inspector stores them) that Instantiate remaps and RemoveAllListeners leaves alone.
+// Stand-in for Unity's UnityEngine.Events: runtime listeners (UnityEvent only), plus persistent calls (target +
+// method name, as the scene's inspector stores them) that Instantiate remaps and RemoveAllListeners leaves alone.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
@@ -36,7 +37,7 @@ namespace UnityEngine.Events
                 object[] given = args;
                 if (m == null) { m = Engine.FindMethod(call.m_Target.GetType(), call.m_MethodName, 0); given = null; }
                 try { m.Invoke(call.m_Target, given); }
-                catch (TargetInvocationException e) { throw e.InnerException; }
+                catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
         }
     }
@@ -47,7 +48,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction> _calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { (_calls ??= new List<UnityAction>()).Add(call); }
-        public void RemoveListener(UnityAction call) { _calls?.Remove(call); }
         public void RemoveAllListeners() { _calls?.Clear(); }
 
         public void Invoke()
@@ -61,17 +61,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized] private List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { (_calls ??= new List<UnityAction<T0>>()).Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { _calls?.Remove(call); }
-        public void RemoveAllListeners() { _calls?.Clear(); }
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
-            if (_calls == null) return;
-            foreach (UnityAction<T0> call in _calls.ToArray()) call(arg0);
         }
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class ScrollRect : MonoBehaviour, IDragHandler
     {
         [SerializeField] private RectTransform m_Content;
 
@@ -35,19 +35,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public void OnBeginDrag(PointerEventData eventData)
-        {
-        }
-
         public void OnDrag(PointerEventData eventData)
         {
             if (m_Content == null) return;
             float x = Mathf.Clamp(m_Content.anchoredPosition.x + eventData.delta.x, -Span, 0f);
             m_Content.anchoredPosition = new Vector2(x, m_Content.anchoredPosition.y);
-        }
-
-        public void OnEndDrag(PointerEventData eventData)
-        {
         }
     }
 }
