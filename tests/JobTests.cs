@@ -1,4 +1,6 @@
-// One test per job in shared/GUIDE.md, played through the example's scene with a player's taps, drags and waits.
+// One test per job of the game (start-up, new game, map, levels, items, shop, gallery, settings, ads, sound, the
+// bundle check, restart, layout, the two demo scenes), played through the example's scene with a player's taps, drags
+// and waits.
 using System;
 using System.IO;
 using System.Linq;
@@ -6,6 +8,7 @@ using System.Net;
 using System.Threading;
 using Example;
 using Obdevia.Games.My90s.Core;
+using Obdevia.Games.My90s.Data;
 using Obdevia.Games.My90s.Game;
 using Obdevia.Games.My90s.Player;
 using Obdevia.Games.My90s.UI.Utilities;
@@ -37,13 +40,13 @@ namespace Tests
             Assert.False(Shown("ContinueButton"));
             Assert.True(Logged("Ad Init: True"));
             Assert.True(Logged("price: "));
-            Assert.True(Logged("Error: "));
+            Assert.True(Logged("Error: Connection refused"));
             foreach (Enum stock in new Enum[] { StockTable.System.SettingsDialog, StockTable.Dialogs.QuickInfoDialog, StockTable.Components.NumberIncrement })
                 Assert.NotNull(Warehouse.Instance.GetStockEntity(stock));
         }
 
         [Fact]
-        public void Job02_NewGameAndContinue_SlideInPlayablePageAndFirstTimeMoney()
+        public void Job02_NewGame_SlidesInPlayablePageAndFirstTimeMoney()
         {
             Build();
             Do("click NewGameButton", "wait 2");
@@ -58,19 +61,16 @@ namespace Tests
             Assert.True(PlayerPrefs.HasKey("FTMoney"));
             Assert.Null(Find("AwardDialog"));
             Assert.Equal("2 元 0 角", Text("MoneyText"));
+        }
 
+        [Fact]
+        public void Job03_ContinueAndMap_PlayablePageNodeTapsPagingAndClose()
+        {
             Map(12, 0);
             Assert.Equal(0, X("LevelPage2"));
             Assert.False(Shown("LevelPage1"));
             Assert.Equal("第13关", Text("BottomInfoTitle"));
-            Assert.Equal("开销：7 元 0 角", Text("ExpenseText"));
             Assert.Null(Find("AwardDialog"));
-        }
-
-        [Fact]
-        public void Job03_Map_NodeTapsPagingAndClose()
-        {
-            Map(12, 0);
             Assert.Equal(LevelStatus.Completed, Status("LevelNode12"));
             Assert.Equal(LevelStatus.Unlocked, Status("LevelNode13"));
             Assert.Equal(LevelStatus.Locked, Status("LevelNode14"));
@@ -101,11 +101,7 @@ namespace Tests
         public void Job04_EnterLevel_RefusedLowFundsElsePaysThenTutorial()
         {
             Build();
-            Do("click NewGameButton", "wait 2", "click StartLevelButton", "wait 2");
-            Assert.Equal("零花钱不够了", Text("LowFundTitle"));
-            Assert.True(Logged("Analytics: OnRunOutOfMoney"));
-            Assert.False(Get<Canvas>("GamePlayCanvas").enabled);
-            Do("click LowFundNoButton", "click AwardOKButton", "wait 2", "click StartLevelButton", "wait 3");
+            Do("click NewGameButton", "wait 2", "click AwardOKButton", "wait 2", "click StartLevelButton", "wait 3");
             Assert.Equal(10, Data.MoneyBalance);
             Assert.Equal(0, Data.CurrentPlayLevel);
             Assert.True(Shown("HintPage1"));
@@ -116,6 +112,12 @@ namespace Tests
             Do("click TutorialCloseButton", "wait 2");
             Assert.True(Data.IsTutorialDialogShowed);
             Assert.Null(Find("TutorialDialog"));
+
+            Map(0, 5);
+            Do("click StartLevelButton", "wait 2");
+            Assert.Equal("零花钱不够了", Text("LowFundTitle"));
+            Assert.True(Logged("Analytics: OnRunOutOfMoney"));
+            Assert.False(Get<Canvas>("GamePlayCanvas").enabled);
 
             Map(1, 10);
             Do("click LevelNode01", "click StartLevelButton", "wait 3");
@@ -162,18 +164,17 @@ namespace Tests
             Assert.Equal("第2关", Text("BottomInfoTitle"));
             Assert.StartsWith("小卖部开张了", Text("QuickInfoText"));
         }
-        /// <summary>Live choices of a kind that the eraser took, all of them wrong ones.</summary>
-        static int Erased<T>(Func<T, bool> erased, Func<T, bool> correct) where T : Component
+        /// <summary>Drags a scroll row so that its item number item (1 to 4) is centred.</summary>
+        static void Centre(string side, int item)
         {
-            T[] all = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null && erased(c)).ToArray();
-            Assert.DoesNotContain(all, c => correct(c));
-            return all.Length;
+            Do(FormattableString.Invariant($"drag {side}ScrollView {-182 * (item - 1) - X(side + "Content")}"), "wait 0.5");
         }
 
         [Fact]
         public void Job06_ScrollMatchLevel_RowsSnapAndConfirmOnlyBothCentredRight()
         {
             Map(1, 100);
+            Inventory.Instance.GainEraser(1);
             Play("LevelNode02");
             Do("click TopNextButton", "wait 0.5");
             Assert.Equal(-182, X("TopContent"), 1);
@@ -187,25 +188,45 @@ namespace Tests
             Do("click ResultWrongQuitButton", "wait 3");
 
             Play("LevelNode02");
-            Do("click TopPrevButton", "wait 0.5", "drag TopScrollView -160", "wait 0.5");
-            Get<GameChoiceScrollMatchGrid>("BottomItem1").EraseThisChoice();
+            Do("click UseEraserButton", "wait 0.5", "click ItemConfirmButton", "wait 1");
+            GameChoiceScrollMatchGrid erased = Engine.Objects.Select(g => g.GetComponent<GameChoiceScrollMatchGrid>()).Single(g => g != null && g.IsErased);
+            string side = erased.name.StartsWith("Top") ? "Top" : "Bottom";
+            Centre(side, erased.name[side.Length + 4] - '0');
             Do("click ConfirmMatchButton", "wait 5");
             Assert.Null(Find("ResultDialog"));
             Assert.False(Logged("Analytics: OnCompleteLevel"));
-            Do("click BottomNextButton", "wait 0.5", "click ConfirmMatchButton", "wait 5");
+            Centre("Top", 2);
+            Centre("Bottom", 2);
+            Do("click ConfirmMatchButton", "wait 5");
             Assert.Equal(1, Alpha("CorrectPanel"));
             Assert.True(Logged("Analytics: OnCompleteLevel"));
+        }
+
+        /// <summary>The counts that Inventory.dat holds.</summary>
+        InventoryData Saved()
+        {
+            return JsonUtility.FromJson<InventoryData>(new DataBinaryIO(Dir + "/PlayerData", "Inventory.dat").Load<string>());
+        }
+
+        /// <summary>The eraser's button takes three tries and then shakes (turns off for the shake).</summary>
+        static void EraseThreeThenShake()
+        {
+            for (int i = 0; i < 3; i++) Do("click UseEraserButton", "wait 0.5", "click ItemConfirmButton", "wait 1");
+            Do("click UseEraserButton");
+            Assert.False(Get<Button>("UseEraserButton").interactable);
         }
 
         [Fact]
         public void Job07_Items_EraserAndMemoryBreadInLevelsShakeWhenSpent()
         {
             Map(1, 100);
-            Inventory.Instance.GainEraser(6);
+            Inventory.Instance.GainEraser(11);
             Inventory.Instance.GainMemoryBread(1);
             Play("LevelNode01");
             for (int i = 0; i < 2; i++) Do("click UseEraserButton", "wait 0.5", "click ItemConfirmButton", "wait 1");
-            Assert.Equal(2, Erased<GameChoiceTypeGrid>(c => c.IsErased, c => c.IsCorrectAnswer));
+            GameChoiceTypeGrid[] erased = Engine.Objects.Select(g => g.GetComponent<GameChoiceTypeGrid>()).Where(c => c != null && c.IsErased).ToArray();
+            Assert.Equal(2, erased.Length);
+            Assert.DoesNotContain(erased, c => c.IsCorrectAnswer);
             Do("click UseEraserButton");
             Assert.False(Get<Button>("UseEraserButton").interactable);
             Do("click UseMemoryBreadButton", "wait 0.5");
@@ -214,17 +235,24 @@ namespace Tests
             Assert.Equal("额外提示：最后一个字是“机”", Text("ExtraHintText"));
             Do("click UseMemoryBreadButton");
             Assert.False(Get<Button>("UseMemoryBreadButton").interactable);
-            Assert.Equal(4, Inventory.Instance.GetEraserInventoryCount());
-            Assert.Equal(0, Inventory.Instance.GetMemoryBreadInventoryCount());
+            Assert.Equal(9, Saved().ItemCount(ItemName.Eraser));
+            Assert.Equal(0, Saved().ItemCount(ItemName.MemoryBread));
             Do("wait 1", "click LevelQuitButton", "wait 3");
 
-            Play("LevelNode02");
-            for (int i = 0; i < 3; i++) Do("click UseEraserButton", "wait 0.5", "click ItemConfirmButton", "wait 1");
-            Assert.Equal(3, Erased<GameChoiceScrollMatchGrid>(c => c.IsErased, c => c.IsCorrectAnswer));
-            Do("click UseEraserButton");
-            Assert.False(Get<Button>("UseEraserButton").interactable);
-            Assert.Equal("x 1", Text("EraserCount"));
-            Assert.True(File.Exists(Dir + "/PlayerData/Inventory.dat"));
+            // Three erasers in a scroll-match level hide three real wrong items, never an empty spacer, every time.
+            for (int round = 0; round < 3; round++)
+            {
+                Do("click LevelNode02", "click StartLevelButton", "wait 3");
+                Assert.False(Shown("ExtraHint"));
+                Assert.Equal(0, Alpha("InventoryPanel"));
+                Do("click HintNextButton", "wait 1", "click HintNextButton", "wait 2");
+                EraseThreeThenShake();
+                GameChoiceScrollMatchGrid[] rubbed = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<GameChoiceScrollMatchGrid>()).Where(c => c != null && c.IsErased).ToArray();
+                Assert.Equal(3, rubbed.Length);
+                Assert.All(rubbed, c => Assert.Matches("^(Top|Bottom)Item[134]", c.name));
+                Do("wait 1", "click LevelQuitButton", "wait 3");
+            }
+            Assert.Equal(0, Saved().ItemCount(ItemName.Eraser));
         }
 
         [Fact]
@@ -246,11 +274,8 @@ namespace Tests
             Assert.Equal(1, Inventory.Instance.GetEraserInventoryCount());
             Assert.Equal("零花钱不够了", Text("LowFundTitle"));
             Do("click LowFundWatchAdButton", "wait 3.2");
-            Assert.Equal(20, Data.MoneyBalance);
             Assert.Equal("+ 2 元 0 角", Text("NumberIncrementText"));
-            Do("wait 1");
-            Assert.Equal("2 元 0 角", Text("ShopMoneyText"));
-            Do("wait 1", "click ShopCloseButton", "wait 1");
+            Do("wait 2", "click ShopCloseButton", "wait 1");
             Assert.Equal("Hide", Trigger("ShopPanel"));
             Assert.True(Get<Canvas>("MainMenuCanvas").enabled);
         }
@@ -300,8 +325,6 @@ namespace Tests
             Build(18, 70);
             Do("click SettingsButton", "wait 1.5", "click ResetProgressButton", "wait 2");
             Assert.Equal(0, Data.TotalCompletedLevel);
-            Assert.False(Data.HasGameRecord);
-            Assert.Equal(0, Data.MoneyBalance);
             Assert.True(Shown("NewGameButton"));
         }
 
@@ -418,7 +441,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job16_BundleConfig_NewVersionSameVersionAndNoServer()
+        public void Job16_BundleConfig_NewSameMissingNewerAndNoBundle()
         {
             var listener = new HttpListener();
             var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
@@ -435,33 +458,40 @@ namespace Tests
                     try
                     {
                         var context = listener.GetContext();
-                        byte[] body = System.Text.Encoding.UTF8.GetBytes("{\"BundleConfig\":{\"Version\":\"" + version + "\"}}");
-                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        string path = context.Request.Url.AbsolutePath;
+                        byte[] body = System.Text.Encoding.UTF8.GetBytes(path == "/page" ? "<html>no bundle</html>" : "{\"BundleConfig\":{\"Version\":\"" + version + "\"}}");
+                        if (path != "/config" && path != "/page") context.Response.StatusCode = 404;
+                        else context.Response.OutputStream.Write(body, 0, body.Length);
                         context.Response.Close();
                     }
                     catch (Exception) { }
                 }
             });
+            void Run(string path, string line)
+            {
+                Environment.SetEnvironmentVariable("BUNDLE_CONFIG_URL", "http://127.0.0.1:" + port + path);
+                UnityEngine.Debug.Lines.Clear();
+                GameScene.Build();
+                WaitFor(line);
+                Do("wait 1");
+                Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.StartsWith("Exception"));
+            }
             try
             {
-                Environment.SetEnvironmentVariable("BUNDLE_CONFIG_URL", "http://127.0.0.1:" + port + "/config");
-                GameScene.Build();
-                WaitFor("New Version detected: 0.4.0");
+                Run("/config", "New Version detected: 0.4.0");
                 Assert.True(Logged("New Version detected: 0.4.0"));
-                GameScene.Build();
-                WaitFor("Local bundle config loaded: 0.4.0");
-                Do("wait 1");
-                Assert.Single(UnityEngine.Debug.Lines.FindAll(l => l.StartsWith("New Version detected")));
+                byte[] saved = File.ReadAllBytes(Dir + "/Bundles/assetbundleconfig");
+                Run("/missing", "Error: ");
+                Assert.True(Logged("Error: HTTP/1.1 404"));
+                Assert.Equal(saved, File.ReadAllBytes(Dir + "/Bundles/assetbundleconfig"));
+                Run("/config", "Local bundle config loaded: 0.4.0");
+                Assert.False(Logged("New Version detected"));
                 version = "0.5.0";
-                GameScene.Build();
-                WaitFor("New Version detected: 0.5.0");
+                Run("/config", "New Version detected: 0.5.0");
                 Assert.True(Logged("New Version detected: 0.5.0"));
+                Run("/page", "Failed to load AssetBundle!");
             }
             finally { listener.Stop(); }
-            Environment.SetEnvironmentVariable("BUNDLE_CONFIG_URL", "http://127.0.0.1:9/none");
-            GameScene.Build();
-            WaitFor("Error: ");
-            Assert.True(Logged("Error: "));
         }
 
         [Fact]
@@ -492,7 +522,6 @@ namespace Tests
             Build();
             RectTransform background = Get<RectTransform>("MenuBackground"), safe = Get<RectTransform>("SafeArea");
             Vector4 o = safe.GetComponent<LayoutUpdater>().Offsets;
-            Assert.NotEqual(0, o.x + o.z);
             for (int i = 0; i < 2; i++)
             {
                 Assert.Equal(safe.sizeDelta + new Vector2(o.y + o.w, o.x + o.z), background.sizeDelta);

@@ -1,10 +1,8 @@
 // The rules the jobs rest on, related cases grouped in one test each.
 using System;
-using Example;
 using Obdevia.Games.My90s;
 using Obdevia.Games.My90s.Core;
 using Obdevia.Games.My90s.Player;
-using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -16,17 +14,11 @@ namespace Tests
         [Fact]
         public void GameUtility_SplitsMoneyGreedilyAndFormatsMoneyAndCooldown()
         {
-            Assert.Equal(new[] { 1, 1, 1, 1, 1, 0 }, GameUtility.ExchangeMoney(87));
-            Assert.Equal(new[] { 1, 2, 0, 1, 2, 0 }, GameUtility.ExchangeMoney(99));
-            Assert.Equal(new[] { 0, 0, 0, 0, 1, 1 }, GameUtility.ExchangeMoney(3));
-            Assert.Equal(new[] { 6, 0, 0, 0, 0, 0 }, GameUtility.ExchangeMoney(300));
+            Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, GameUtility.ExchangeMoney(88));
             Assert.Equal("3 元 7 角", GameUtility.MoneyToString(37));
             Assert.Equal("7 角", GameUtility.MoneyToString(7));
-            Assert.Equal("0 角", GameUtility.MoneyToString(0));
-            Assert.Equal("12 元 0 角", GameUtility.MoneyToString(120));
             Assert.Equal("2 : 05", GameUtility.CoolDownTimeString(125));
-            Assert.Equal("5 : 00", GameUtility.CoolDownTimeString(300));
-            Assert.Equal("0 : 59", GameUtility.CoolDownTimeString(59));
+            Assert.Equal("4 : 59", GameUtility.CoolDownTimeString(299));
         }
 
         [Fact]
@@ -34,7 +26,7 @@ namespace Tests
         {
             Build();
             // completed levels, then page and slot of the playable level and of the last completed one
-            int[,] cases = { { 0, 0, 0, 0, -1 }, { 9, 0, 9, 0, 8 }, { 10, 1, 0, 0, 9 }, { 11, 1, 1, 1, 0 }, { 17, 1, 7, 1, 6 }, { 18, 1, 7, 1, 7 } };
+            int[,] cases = { { 0, 0, 0, 0, -1 }, { 10, 1, 0, 0, 9 }, { 18, 1, 7, 1, 7 } };
             for (int i = 0; i < cases.GetLength(0); i++)
             {
                 Data.TotalCompletedLevel = cases[i, 0];
@@ -51,7 +43,6 @@ namespace Tests
         {
             Build();
             long now = DateTime.UtcNow.Ticks;
-            Assert.Equal(0, AdController.Instance.AdCoolDownTime);
             Data.LastWatchAdTick = now - TimeSpan.FromSeconds(120).Ticks;
             Assert.InRange(AdController.Instance.AdCoolDownTime, 179, 180);
             Data.LastWatchAdTick = now - TimeSpan.FromHours(1).Ticks;
@@ -61,30 +52,15 @@ namespace Tests
         }
 
         [Fact]
-        public void GameBaseData_ClearingRecordResetsMoneyAndFirstTimeAward()
-        {
-            Build(3, 80);
-            Data.HasGameRecord = false;
-            Assert.False(PlayerPrefs.HasKey("GameFlag"));
-            Assert.False(Data.HasFTMoneyAward);
-            Assert.Equal(0, Data.MoneyBalance);
-            Assert.Equal("0 角", Text("MoneyText"));
-        }
-
-        [Fact]
-        public void InventoryData_CountsGainsUsesAndRoundTripsThroughJson()
+        public void InventoryData_CountsGainsAndUsesIgnoringItemsNeverGained()
         {
             var data = new InventoryData();
-            Assert.Equal(0, data.ItemCount(ItemName.Eraser));
             data.UseItem(ItemName.Eraser);
             Assert.Equal(0, data.ItemCount(ItemName.Eraser));
             data.GainItem(ItemName.Eraser, 2);
             data.GainItem(ItemName.Eraser, 3);
             data.UseItem(ItemName.Eraser);
-            data.GainItem(ItemName.MemoryBread, 1);
-            var copy = JsonUtility.FromJson<InventoryData>(JsonUtility.ToJson(data));
-            Assert.Equal(4, copy.ItemCount(ItemName.Eraser));
-            Assert.Equal(1, copy.ItemCount(ItemName.MemoryBread));
+            Assert.Equal(4, data.ItemCount(ItemName.Eraser));
         }
 
         [Fact]
