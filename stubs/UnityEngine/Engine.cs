@@ -28,6 +28,8 @@ namespace UnityEngine
 
         public static int FrameCount { get; private set; }
 
+        static int FrameRate { get { return Application.targetFrameRate > 0 ? Application.targetFrameRate : 60; } }
+
         public static IEnumerable<GameObject> Objects { get { return _objects.ToArray(); } }
 
         internal static void Register(GameObject go) { _objects.Add(go); }
@@ -35,7 +37,7 @@ namespace UnityEngine
 
         public static void Step()
         {
-            float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
+            float dt = 1f / FrameRate;
             _time += dt;
             Time.time = (float)_time;
             FrameCount++;
@@ -62,7 +64,7 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            int frames = Mathf.RoundToInt(seconds * (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60));
+            int frames = Mathf.RoundToInt(seconds * FrameRate);
             for (int i = 0; i < frames; i++) Step();
         }
 
