@@ -87,6 +87,8 @@ namespace Tests
             Do("drag MapDragArea -400", "wait 1", "drag MapDragArea -400", "wait 1");
             Assert.Equal(0, X("LevelPage2"));
             Assert.False(Shown("LevelPage1"));
+            Do("drag MapDragArea 600", "wait 1");
+            Assert.Equal(0, X("LevelPage1"));
             Do("click TopNavCloseButton", "wait 1");
             Assert.True(Get<Canvas>("MainMenuCanvas").enabled);
             Assert.False(Shown("LevelMenu"));

@@ -40,6 +40,7 @@ namespace Obdevia.Games.My90s.Bundles
             if (_bundleRequest.isNetworkError || _bundleRequest.isHttpError)
             {
                 Debug.Log("Error: " + _bundleRequest.error);
+                _bundleRequest.Dispose();
                 yield break;
             }
             if (_bundleRequest.isDone)
@@ -58,6 +59,7 @@ namespace Obdevia.Games.My90s.Bundles
                 }
 
                 SaveAssetBundleLocally(AssetBundleList.BundleConfig, request.data);
+                _bundleRequest.Dispose();
                 // The same path is reloaded, so localBundle now refers to the freshly written
                 // download.
                 yield return LoadAssetBundleFromPath(GetBundlePath(AssetBundleList.BundleConfig));

@@ -118,9 +118,9 @@ namespace Obdevia.Games.My90s.Core
         IEnumerator CoRtnLoadLevel(int levelIndex, LevelStatus status)
         {
             Data.MapLevelDataItem levelDataItem = MegaLevelController.Instance.LevelData.LevelData[levelIndex];
-            // Entry is refused when the balance is below the cost, even for a completed level that
-            // would cost nothing to replay.
-            if (GameBaseData.Instance.MoneyBalance < levelDataItem.Cost)
+            // Entry is refused when the balance is below the cost, except for a completed level,
+            // which costs nothing to replay.
+            if (status != LevelStatus.Completed && GameBaseData.Instance.MoneyBalance < levelDataItem.Cost)
             {
                 Business.Instance.SendLevelDependentEvent(Business.BIEvent.OnRunOutOfMoney, levelIndex);
                 UIDialogControl.Instance.OpenLowFundDialog(null, null);

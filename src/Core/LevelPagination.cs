@@ -152,8 +152,8 @@ namespace Obdevia.Games.My90s.Core
 
             if (instantFocus)
             {
-                // An instant focus never calls onComplete.
                 InstantMoveTargetToPosition(focusPos);
+                if (onComplete != null) onComplete();
             }
             else
             {

@@ -61,7 +61,7 @@ namespace Obdevia.Games.My90s.Core
         /// </summary>
         public Transform GetStockEntity(Enum type)
         {
-            if(!_stockList.ContainsKey(type))
+            if(_stockList == null || !_stockList.ContainsKey(type))
             {
                 return null;
             }

@@ -33,9 +33,11 @@ namespace Obdevia.Games.My90s.Data {
 		/// </summary>
 		public T Load<T>() {
 			if (File.Exists(_path)) {
-				_fileStream = File.Open(_path, FileMode.Open);
-				System.Object data = _binaryFormatter.Deserialize(_fileStream);
-				_fileStream.Close();
+				System.Object data;
+				// The file is closed even when a corrupt or truncated file makes Deserialize throw.
+				using (_fileStream = File.Open(_path, FileMode.Open)) {
+					data = _binaryFormatter.Deserialize(_fileStream);
+				}
 				return (T)data;
 			}
 			return default(T);

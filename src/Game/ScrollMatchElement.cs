@@ -123,15 +123,16 @@ namespace Obdevia.Games.My90s.Game {
                 return;
             }
 
-            // random top or bottom
-            int topOrBtm = UnityEngine.Random.Range(0, 2);
-            // Half the time the top list, half the bottom list.
-            List<GameChoiceScrollMatchGrid> targetList = topOrBtm == 0 ? _topScrollMatchGrids : _btmScrollMatchGrids;
             // random one child to delete
             GameChoiceScrollMatchGrid matchToCut = null;
-            // Draws over the real items only (the empty spacers at both ends are skipped) until it
-            // hits a wrong, not yet erased choice.
+            // Draws a list, then one of its real items (the empty spacers at both ends are skipped),
+            // until it hits a wrong, not yet erased choice. The list is drawn again each time, so a
+            // list with no such choice left can't hold the loop.
             do {
+                // random top or bottom
+                int topOrBtm = UnityEngine.Random.Range(0, 2);
+                // Half the time the top list, half the bottom list.
+                List<GameChoiceScrollMatchGrid> targetList = topOrBtm == 0 ? _topScrollMatchGrids : _btmScrollMatchGrids;
                 int indexToDisable = UnityEngine.Random.Range(1, targetList.Count - 1);
                 matchToCut = targetList[indexToDisable];
             } while (_disabledChoices.Contains(matchToCut.transform) || matchToCut.IsCorrectAnswer || matchToCut.IsErased);

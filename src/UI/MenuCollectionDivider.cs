@@ -43,8 +43,8 @@ namespace Obdevia.Games.My90s.UI
 
         public void Hide()
         {
-            // Deactivation waits for the slide to end; a Show called mid-slide starts a second
-            // tween on the same property without killing this one.
+            // Deactivation waits for the slide to end; a Show called mid-slide kills this tween
+            // first.
             Body.DOAnchorPosY(-180, 0.5f).OnComplete(() =>
             {
                 Body.gameObject.SetActive(false);
@@ -56,6 +56,7 @@ namespace Obdevia.Games.My90s.UI
             // Locked collection keeps the panel hidden, so Hide and Show stay paired only after
             // unlock.
             if (!GameBaseData.Instance.IsCollectionUnlocked) return;
+            Body.DOKill();
             Body.gameObject.SetActive(true);
             Body.DOAnchorPosY(0, 0.5f);
         }

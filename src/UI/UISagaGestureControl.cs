@@ -66,7 +66,7 @@ namespace Obdevia.Games.My90s.UI
             ISingleton<MegaLevelController>.Instance.EndPagePosUpdate();
 
             // The decision uses raw finger travel, not the damped _accDelta.
-            float distance = eventData.pointerCurrentRaycast.screenPosition.x - _startPosX;
+            float distance = eventData.position.x - _startPosX;
             if (Mathf.Abs(distance) <= _threshold)
             {
                 ISingleton<MegaLevelController>.Instance.RevertCurrentSagaLevel();

@@ -68,6 +68,15 @@ namespace DG.Tweening
             running.RemoveAll(t => t.killed || t.parent != null);
         }
 
+        /// <summary>Stops every running tween of this target where it is; none calls OnComplete.</summary>
+        internal static void Kill(UnityEngine.Object target)
+        {
+            foreach (Tween t in running)
+            {
+                if (t is Tweener tweener && ReferenceEquals(tweener.target, target)) t.killed = true;
+            }
+        }
+
         static void KillAll()
         {
             foreach (Tween t in running) t.killed = true;

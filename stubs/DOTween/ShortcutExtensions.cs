@@ -1,7 +1,7 @@
 // Stand-in for DOTween's shortcut extensions (DG.Tweening, with its UI and audio modules): the DO...
 // methods the game calls on Transform, RectTransform, Graphic, CanvasGroup, SpriteRenderer, AudioSource
 // and ScrollRect. Each makes a Tweener that reads its start value when it starts and writes the value
-// through the standard Unity member of that type.
+// through the standard Unity member of that type. DOKill stops a component's running tweens.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,6 +10,8 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
+        public static void DOKill(this Component target) => DOTween.Kill(target);
+
         // Transform
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration)

@@ -102,7 +102,7 @@ namespace DG.Tweening
     /// <summary>A tween of one value from its start (taken when the tween starts) to an end value.</summary>
     public class Tweener : Tween
     {
-        readonly UnityEngine.Object target;
+        internal readonly UnityEngine.Object target;
         readonly float duration;
         readonly Action startup;         // takes the start value (and works out the end value)
         readonly Action<double> render;  // shows the value at a position in [0, duration]

@@ -184,7 +184,9 @@ namespace UnityEngine.EventSystems
         {
             data.position = position;
             data.delta = delta;
-            data.pointerCurrentRaycast = new RaycastResult { screenPosition = position };
+            // Off the screen the raycast finds nothing: an empty result, its screenPosition zero.
+            bool onScreen = position.x >= 0 && position.x <= Screen.width && position.y >= 0 && position.y <= Screen.height;
+            data.pointerCurrentRaycast = onScreen ? new RaycastResult { screenPosition = position } : new RaycastResult();
         }
 
         private static void Call(Action handler)

@@ -11,7 +11,7 @@ namespace UnityEngine.Networking
         public byte[] data { get; internal set; }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -34,6 +34,12 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri);
+        }
+
+        /// <summary>Releases the request with its download handler: the downloaded data is gone.</summary>
+        public void Dispose()
+        {
+            downloadHandler.data = null;
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
