@@ -129,7 +129,7 @@ namespace Obdevia.Games.My90s.Core
             // Locked nodes and nodes still fading in are not interactable, so nothing loads.
             if (LevelEnable)
             {
-                ISingleton<GameController>.Instance.LoadSelectedLevel(this);
+                GameController.Instance.LoadSelectedLevel(this);
             }
         }
 

@@ -48,7 +48,7 @@ namespace Obdevia.Games.My90s.Core
                 {
                     // Pages whose first level is beyond the playable index never show their VFX,
                     // whatever value is set.
-                    if (LevelNodes.First().LevelIndex > ISingleton<GameBaseData>.Instance.PlayableLevelIndex)
+                    if (LevelNodes.First().LevelIndex > GameBaseData.Instance.PlayableLevelIndex)
                         return;
                     
                     VFXGroup.SetActive(value);
@@ -165,9 +165,9 @@ namespace Obdevia.Games.My90s.Core
         {
             // On a page beyond the playable level the panel is hidden. The focus code below still
             // runs, but GetFocusLevelNode returns null there, so it stops.
-            if (LevelNodes.First().LevelIndex > ISingleton<GameBaseData>.Instance.PlayableLevelIndex) //进入hiddenpagination 则hide
+            if (LevelNodes.First().LevelIndex > GameBaseData.Instance.PlayableLevelIndex) //进入hiddenpagination 则hide
             {
-                ISingleton<MegaLevelController>.Instance.HideBottomInfoPanel();
+                MegaLevelController.Instance.HideBottomInfoPanel();
             }
 
             LevelNode focusLevelNode = GetFocusLevelNode();
@@ -178,11 +178,11 @@ namespace Obdevia.Games.My90s.Core
 
             if (isInstantUpdate)
             {
-                ISingleton<MegaLevelController>.Instance.InstantUpdateBottomInfoPanel(focusLevelNode);
+                MegaLevelController.Instance.InstantUpdateBottomInfoPanel(focusLevelNode);
             }
             else
             {
-                ISingleton<MegaLevelController>.Instance.UpdateBottomInfoPanel(focusLevelNode);
+                MegaLevelController.Instance.UpdateBottomInfoPanel(focusLevelNode);
             }
         }
 
@@ -193,14 +193,14 @@ namespace Obdevia.Games.My90s.Core
         /// </summary>
         public void SetUpLevel()
         {
-            int currentPlayingIndex = ISingleton<GameBaseData>.Instance.PlayableLevelIndex;
+            int currentPlayingIndex = GameBaseData.Instance.PlayableLevelIndex;
 
             foreach (var node in LevelNodes)
             {
                 var levelIndex = node.LevelIndex;
 
                 // LevelIndex is global, so it indexes the whole-map data, not this page.
-                MapLevelDataItem levelDataItem = ISingleton<MegaLevelController>.Instance.LevelData.LevelData[levelIndex];
+                MapLevelDataItem levelDataItem = MegaLevelController.Instance.LevelData.LevelData[levelIndex];
 
                 //每一个节点设置进入的按钮为相应LevelDataItem.
                 AddNodeButtonListener(node, levelDataItem);
@@ -210,7 +210,7 @@ namespace Obdevia.Games.My90s.Core
 
                 // When every level is done, the last level shows as completed, not unlocked, even
                 // if PlayableLevelIndex still points at it.
-                if (ISingleton<GameBaseData>.Instance.IsAllLevelCompleted && levelIndex == GameBaseData.TotalLevel - 1)
+                if (GameBaseData.Instance.IsAllLevelCompleted && levelIndex == GameBaseData.TotalLevel - 1)
                 {
                     node.InstantLevelComplete();
                     continue;
@@ -231,7 +231,7 @@ namespace Obdevia.Games.My90s.Core
                     // built, before it is hidden.
                     TargetFocusOnLevel(levelIndex, true);
 
-                    ISingleton<MegaLevelController>.Instance.InstantUpdateBottomInfoPanel(node);
+                    MegaLevelController.Instance.InstantUpdateBottomInfoPanel(node);
                 }
                 
                 //没解锁的关卡.
@@ -253,7 +253,7 @@ namespace Obdevia.Games.My90s.Core
 
             node.LevelButton.onClick.AddListener(() =>
             {
-                ISingleton<MegaLevelController>.Instance.UpdateBottomInfoPanel(node);
+                MegaLevelController.Instance.UpdateBottomInfoPanel(node);
                 TargetFocusOnLevel(node);
             });
         }
@@ -295,14 +295,14 @@ namespace Obdevia.Games.My90s.Core
         public LevelNode GetFocusLevelNode()
         {
             // When the playable level lies past this page, the page's last node takes the focus.
-            if (LevelNodes.Last().LevelIndex <= ISingleton<GameBaseData>.Instance.PlayableLevelIndex)
+            if (LevelNodes.Last().LevelIndex <= GameBaseData.Instance.PlayableLevelIndex)
             {
                 return LevelNodes.Last();
             }
             
             foreach (var levelNode in LevelNodes)
             {
-                if (levelNode.LevelIndex == ISingleton<GameBaseData>.Instance.PlayableLevelIndex)
+                if (levelNode.LevelIndex == GameBaseData.Instance.PlayableLevelIndex)
                 {
                     return levelNode;
                 }

@@ -29,7 +29,7 @@ namespace Obdevia.Games.My90s.Data {
         /// </summary>
         public static int TotalLevel {
             get {
-                return ISingleton<GameBaseData>.Instance.UseDebug ? ISingleton<GameBaseData>.Instance.DebugTotalLevel : RealTotalLevel;
+                return GameBaseData.Instance.UseDebug ? GameBaseData.Instance.DebugTotalLevel : RealTotalLevel;
             }
         }
 
@@ -172,7 +172,7 @@ namespace Obdevia.Games.My90s.Data {
                 return PlayerPrefs.GetInt("SFXToggleValue", 1) == 1;
             } set {
                 PlayerPrefs.SetInt("SFXToggleValue", value ? 1 : 0);
-                ISingleton<SoundRoom>.Instance.MuteSFXChannel = !value;
+                SoundRoom.Instance.MuteSFXChannel = !value;
             }
         }
 
@@ -181,7 +181,7 @@ namespace Obdevia.Games.My90s.Data {
                 return PlayerPrefs.GetInt("MusicToggleValue", 1) == 1;
             } set {
                 PlayerPrefs.SetInt("MusicToggleValue", value ? 1 : 0);
-                ISingleton<SoundRoom>.Instance.MuteMusicChannel = !value;
+                SoundRoom.Instance.MuteMusicChannel = !value;
             }
         }
     }

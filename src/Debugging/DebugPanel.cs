@@ -19,21 +19,21 @@ namespace Obdevia.Games.My90s.Debugging {
 
         public void UnlockZoneOne() {
             // Marks every node of the first level page as completed, then calls BackFromSaga.
-            int zoneOneLevel = ISingleton<MegaLevelController>.Instance.LevelPages[0].NumberOfNodes;
-            ISingleton<GameBaseData>.Instance.TotalCompletedLevel = zoneOneLevel;
-            ISingleton<GameController>.Instance.BackFromSaga();
+            int zoneOneLevel = MegaLevelController.Instance.LevelPages[0].NumberOfNodes;
+            GameBaseData.Instance.TotalCompletedLevel = zoneOneLevel;
+            GameController.Instance.BackFromSaga();
         }
 
         public void MoreMoney() {
             // Adds 500 coins; the top nav refresh is called by hand after the change.
-            ISingleton<GameBaseData>.Instance.MoneyBalance += 500;
-            ISingleton<UITopNavControl>.Instance.RefreshMoneyAmount();
+            GameBaseData.Instance.MoneyBalance += 500;
+            UITopNavControl.Instance.RefreshMoneyAmount();
             CloseDebugPanel();
         }
         
         public void ResetMoneyToZero() {
-            ISingleton<GameBaseData>.Instance.MoneyBalance = 0;
-            ISingleton<UITopNavControl>.Instance.RefreshMoneyAmount();
+            GameBaseData.Instance.MoneyBalance = 0;
+            UITopNavControl.Instance.RefreshMoneyAmount();
             CloseDebugPanel();
         }
     }

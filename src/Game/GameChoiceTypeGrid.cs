@@ -54,11 +54,11 @@ namespace Obdevia.Games.My90s.Game {
         }
 
         public void PickThisChoice() {
-            ISingleton<SoundRoom>.Instance.PlayChoiceSelectIntro();
+            SoundRoom.Instance.PlayChoiceSelectIntro();
             if (IsCorrectAnswer) {
-                ISingleton<GamePlayController>.Instance.PickCorrectChoice(transform);
+                GamePlayController.Instance.PickCorrectChoice(transform);
             } else {
-                ISingleton<GamePlayController>.Instance.PickWrongChoice(transform);
+                GamePlayController.Instance.PickWrongChoice(transform);
             }
         }
 

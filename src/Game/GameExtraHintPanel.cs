@@ -10,7 +10,7 @@ namespace Obdevia.Games.My90s.Game {
 		/// The text is filled before the panel is activated so it never shows stale hint text.
 		/// </summary>
 		public void Show() {
-			HintText.text = ISingleton<GamePlayController>.Instance.GetCurrentLevelExtraHint();
+			HintText.text = GamePlayController.Instance.GetCurrentLevelExtraHint();
 			MyAnimator.gameObject.SetActive(true);
 		}
 

@@ -39,7 +39,7 @@ namespace Obdevia.Games.My90s.Game {
 			UseItem1Button.onClick.AddListener(() => {
 				// An empty count or a refusal from GamePlayController shakes the icon instead of
 				// opening the confirm view.
-				if (EraserInventoryCount == 0 || (!ISingleton<GamePlayController>.Instance.CanUseEraser())) {
+				if (EraserInventoryCount == 0 || (!GamePlayController.Instance.CanUseEraser())) {
 					PlayUnusableEffect(UseItem1Button, Item1ButtonImage);
 					return;
 				}
@@ -48,7 +48,7 @@ namespace Obdevia.Games.My90s.Game {
 			});
 			UseItem2Button.onClick.RemoveAllListeners();
 			UseItem2Button.onClick.AddListener(() => {
-				if (MemoryBreadInventoryCount == 0 || (!ISingleton<GamePlayController>.Instance.CanUseMemoryBread())) {
+				if (MemoryBreadInventoryCount == 0 || (!GamePlayController.Instance.CanUseMemoryBread())) {
 					PlayUnusableEffect(UseItem2Button, Item2ButtonImage);
 					return;
 				}
@@ -74,7 +74,7 @@ namespace Obdevia.Games.My90s.Game {
 		}
 
 		void Expand() {
-			ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
+			SoundRoom.Instance.PlayGenericButtonClickSFX();
 			MyAnimator.SetTrigger("Expand");
 		}
 
@@ -90,21 +90,21 @@ namespace Obdevia.Games.My90s.Game {
 			CancelUseButton.onClick.RemoveAllListeners();
 			ConfirmUseButton.onClick.RemoveAllListeners();
 			CancelUseButton.onClick.AddListener(() => {
-				ISingleton<SoundRoom>.Instance.PlayCloseSFX();
+				SoundRoom.Instance.PlayCloseSFX();
 				Collapse();
 			});
 
-			InventoryItemInfo inventoryInfo = ISingleton<Inventory>.Instance.GetInventoryItemInfo(itemIndex);
+			InventoryItemInfo inventoryInfo = Inventory.Instance.GetInventoryItemInfo(itemIndex);
 			ItemTitleText.text = inventoryInfo.Title;
 			ItemDescriptionText.text = inventoryInfo.Description;
 
 			if (itemIndex == 0) {
 				ItemImage.sprite = Item1ButtonImage.sprite;
 				ConfirmUseButton.onClick.AddListener(() => {
-					ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
+					SoundRoom.Instance.PlayGenericButtonClickSFX();
 					// The item is spent and the count refreshed before the level callback runs.
 					Collapse();
-					ISingleton<Inventory>.Instance.UseEraser();
+					Inventory.Instance.UseEraser();
 					UpdateCount();
 					_onUseItem1();
 				});
@@ -113,9 +113,9 @@ namespace Obdevia.Games.My90s.Game {
 			if (itemIndex == 1) {
 				ItemImage.sprite = Item2ButtonImage.sprite;
 				ConfirmUseButton.onClick.AddListener(() => {
-					ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
+					SoundRoom.Instance.PlayGenericButtonClickSFX();
 					Collapse();
-					ISingleton<Inventory>.Instance.UseMemoryBread();
+					Inventory.Instance.UseMemoryBread();
 					UpdateCount();
 					_onUseItem2();
 				});
@@ -126,8 +126,8 @@ namespace Obdevia.Games.My90s.Game {
 		/// Refreshes the cached counts that the button handlers check before opening.
 		/// </summary>
 		void UpdateCount() {
-			EraserInventoryCount = ISingleton<Inventory>.Instance.GetEraserInventoryCount();
-			MemoryBreadInventoryCount = ISingleton<Inventory>.Instance.GetMemoryBreadInventoryCount();
+			EraserInventoryCount = Inventory.Instance.GetEraserInventoryCount();
+			MemoryBreadInventoryCount = Inventory.Instance.GetMemoryBreadInventoryCount();
 			Item1InventoryCountText.text = "x " + EraserInventoryCount;
 			Item2InventoryCountText.text = "x " + MemoryBreadInventoryCount;
 		}

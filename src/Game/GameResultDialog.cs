@@ -38,7 +38,7 @@ namespace Obdevia.Games.My90s.Game
         
         public void ShowCorrectResultDialog() 
         {
-            ISingleton<SoundRoom>.Instance.PlayCorrectChoiceSFX();
+            SoundRoom.Instance.PlayCorrectChoiceSFX();
             m_Animator.SetTrigger("PopCorrect");
             var effectInstance = Instantiate(m_CorrectChoiceEffect, this.transform);
             Destroy(effectInstance.gameObject, 10f);
@@ -51,18 +51,18 @@ namespace Obdevia.Games.My90s.Game
 
         public void BTMSG_WrongAndQuit()
         {
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
             m_Animator.SetTrigger("Close");
-            ISingleton<GameController>.Instance.FailedFromLevel();
+            GameController.Instance.FailedFromLevel();
             // The 1.5 second delay lets the "Close" animation play before the object goes away.
             Destroy(gameObject, 1.5f);
         }
         
         public void BTMSG_CorrectAndQuit()
         {
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
             m_Animator.SetTrigger("Close");
-            ISingleton<GameController>.Instance.SuccessFromLevel();
+            GameController.Instance.SuccessFromLevel();
             Destroy(gameObject, 1.5f);
         }
     }

@@ -79,15 +79,15 @@ namespace Obdevia.Games.My90s.UI
                 okButtonAction?.Invoke();
 
                 // The credit uses the full amount passed to SetupReward, not the icon breakdown.
-                ISingleton<GameBaseData>.Instance.MoneyBalance += _awardNumber;
+                GameBaseData.Instance.MoneyBalance += _awardNumber;
 
                 CloseDialog(delegate {
                     switch (_awardDialogType) {
                         case AwardDialogType.GenericAwardDialog: {
-                            ISingleton<UIDialogControl>.Instance.RemoveAwardDialog();
+                            UIDialogControl.Instance.RemoveAwardDialog();
                         } break;
                         case AwardDialogType.FTMoneyAwardDialog: {
-                            ISingleton<UIDialogControl>.Instance.RemoveFTMoneyDialog();
+                            UIDialogControl.Instance.RemoveFTMoneyDialog();
                         } break;
                     }
                 }, false);

@@ -49,11 +49,11 @@ namespace Obdevia.Games.My90s.UI
             yield return new WaitForSeconds(.5f);
 
             transform
-                .DOMove(ISingleton<UITopNavControl>.Instance.GetMoneyDooberAnchor(), 1f)
+                .DOMove(UITopNavControl.Instance.GetMoneyDooberAnchor(), 1f)
                 .SetEase(Ease.InCubic)
                 .OnComplete(() =>
                 {
-                    ISingleton<UITopNavControl>.Instance.RefreshMoneyAmount();
+                    UITopNavControl.Instance.RefreshMoneyAmount();
                 });
 
             transform

@@ -26,10 +26,10 @@ namespace Obdevia.Games.My90s.UI
         /// </summary>
         private void Update()
         {
-            WatchAdButton.interactable = ISingleton<AdController>.Instance.AdCoolDownTime <= 0;
+            WatchAdButton.interactable = AdController.Instance.AdCoolDownTime <= 0;
 
-            AdTimerFrame.gameObject.SetActive(ISingleton<AdController>.Instance.AdCoolDownTime > 0);
-            TimerCounter.text = GameUtility.CoolDownTimeString(ISingleton<AdController>.Instance.AdCoolDownTime);
+            AdTimerFrame.gameObject.SetActive(AdController.Instance.AdCoolDownTime > 0);
+            TimerCounter.text = GameUtility.CoolDownTimeString(AdController.Instance.AdCoolDownTime);
         }
 
         /// <summary>
@@ -62,12 +62,12 @@ namespace Obdevia.Games.My90s.UI
             WatchAdButton.onClick.AddListener(delegate {
                 // If no ad is ready the click does nothing and the dialog stays open.
                 if(AdController.IsAdReady){
-                    ISingleton<AdController>.Instance.ShowRewardedAd(delegate {
+                    AdController.Instance.ShowRewardedAd(delegate {
                         CloseDialog();
                         // With no callback given, the default result is a coin effect for the ad
                         // reward amount.
                         if (onWatchAdAction == null) {
-                            ISingleton<UIVFXControl>.Instance.CreateDooberEffect(ISingleton<AdController>.Instance.AdAwardAmount);
+                            UIVFXControl.Instance.CreateDooberEffect(AdController.Instance.AdAwardAmount);
                         } else {
                             onWatchAdAction();
                         }

@@ -38,7 +38,7 @@ namespace Obdevia.Games.My90s.UI
             UICanvas.enabled = true;
             MainMenuAnimator.gameObject.SetActive(true);
 
-            bool shopUnlocked = ISingleton<GameBaseData>.Instance.IsShopUnlocked;
+            bool shopUnlocked = GameBaseData.Instance.IsShopUnlocked;
             // While the shop is locked its icon ignores clicks and shows the opening visual
             // instead.
             ShopIconImage.raycastTarget = shopUnlocked;
@@ -67,7 +67,7 @@ namespace Obdevia.Games.My90s.UI
         }
 
         public void SetMenuProperty () {
-            bool hasRecord = ISingleton<GameBaseData>.Instance.HasGameRecord;
+            bool hasRecord = GameBaseData.Instance.HasGameRecord;
 
             // Exactly one of New Game and Continue is visible, chosen by whether a save record
             // exists.
@@ -94,53 +94,53 @@ namespace Obdevia.Games.My90s.UI
         public void BackFromCollectionLobby () {
             // The splash is scheduled at 0.8 seconds and the menu at 0.7 seconds, so the menu
             // starts showing first.
-            ISingleton<SplashController>.Instance.Invoke("ShowSplash", 0.8f);
+            SplashController.Instance.Invoke("ShowSplash", 0.8f);
             Invoke("ShowMainMenu", 0.7f);
             MenuCollectionDivider.CollectionToMainMenu();
         }
 
         public void EnterCollectionLobby () {
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
-            ISingleton<GameController>.Instance.EnterCollectionLobby();
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
+            GameController.Instance.EnterCollectionLobby();
         }
 
         public void StartNewGame()
         {
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
-            ISingleton<GameController>.Instance.StartNewGame();
-            ISingleton<Business>.Instance.SendGenericEvent(BIEvent.OnStartGame);
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
+            GameController.Instance.StartNewGame();
+            Business.Instance.SendGenericEvent(BIEvent.OnStartGame);
         }
 
         public void ContinueGame()
         {
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
-            ISingleton<GameController>.Instance.ContinueGame();
-            ISingleton<Business>.Instance.SendGenericEvent(BIEvent.OnContinueGame);
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
+            GameController.Instance.ContinueGame();
+            Business.Instance.SendGenericEvent(BIEvent.OnContinueGame);
         }
 
         public void RestartGame()
         {
-            ISingleton<GameController>.Instance.RestartGame();
+            GameController.Instance.RestartGame();
         }
 
         public void OpenSettingsDialog () {
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
-            ISingleton<UIDialogControl>.Instance.OpenSystemSettingsDialog();
-            ISingleton<Business>.Instance.SendGenericEvent(BIEvent.OnOpenSettingsMenu);
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
+            UIDialogControl.Instance.OpenSystemSettingsDialog();
+            Business.Instance.SendGenericEvent(BIEvent.OnOpenSettingsMenu);
         }
 
         public void EnterShop () {
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
-            ISingleton<GameController>.Instance.EnterShop();
-            ISingleton<Business>.Instance.SendGenericEvent(BIEvent.OnOpenShop);
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
+            GameController.Instance.EnterShop();
+            Business.Instance.SendGenericEvent(BIEvent.OnOpenShop);
         }
 
         public void DisableMenu () {
-            ISingleton<UITopNavControl>.Instance.Hide();
+            UITopNavControl.Instance.Hide();
         }
 
         public void EnableMenu () {
-            ISingleton<UITopNavControl>.Instance.Show();
+            UITopNavControl.Instance.Show();
         }
     }
 }

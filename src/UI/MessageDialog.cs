@@ -36,7 +36,7 @@ namespace Obdevia.Games.My90s.UI
                 okButtonAction?.Invoke();
 
                 CloseDialog(delegate {
-                    ISingleton<UIDialogControl>.Instance.RemoveMessageDialog();
+                    UIDialogControl.Instance.RemoveMessageDialog();
                 });
             });
         }
@@ -46,7 +46,7 @@ namespace Obdevia.Games.My90s.UI
         /// sound.
         /// </summary>
         protected override IEnumerator CloseDialogSequence (System.Action onComplete, bool enableCanvas) {
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
             _animator.SetTrigger("Dismiss");
             yield return new WaitForSeconds(1f);
             UIDialogControl.Enable = enableCanvas;

@@ -33,10 +33,10 @@ namespace Obdevia.Games.My90s.UI
             SupportPurchaseButton.onClick.RemoveAllListeners();
 
             // Reset progress is offered only after the game has been played through once.
-            ResetGameProgressButton.gameObject.SetActive(ISingleton<GameBaseData>.Instance.IsGamePlayedThroughOnce);
+            ResetGameProgressButton.gameObject.SetActive(GameBaseData.Instance.IsGamePlayedThroughOnce);
 
-            SFXToggle.isOn = ISingleton<GameBaseData>.Instance.IsSFXOn;
-            MusicToggle.isOn = ISingleton<GameBaseData>.Instance.IsMusicOn;
+            SFXToggle.isOn = GameBaseData.Instance.IsSFXOn;
+            MusicToggle.isOn = GameBaseData.Instance.IsMusicOn;
 
             // The icons are set directly because setting isOn from code may not call the toggle
             // handlers.
@@ -58,17 +58,17 @@ namespace Obdevia.Games.My90s.UI
                     // a second close.
                     CloseButton.onClick.RemoveAllListeners();
                     CloseDialog(delegate {
-                        ISingleton<UIDialogControl>.Instance.RemoveSettingsDialog();
+                        UIDialogControl.Instance.RemoveSettingsDialog();
                     });
                 });
 
                 ResetGameProgressButton.onClick.AddListener(() => {
                     ResetGameProgressButton.onClick.RemoveAllListeners();
 
-                    ISingleton<MainMenuController>.Instance.RestartGame();
+                    MainMenuController.Instance.RestartGame();
 
                     CloseDialog(delegate {
-                        ISingleton<UIDialogControl>.Instance.RemoveSettingsDialog();
+                        UIDialogControl.Instance.RemoveSettingsDialog();
                     });
                 });
 
@@ -91,8 +91,8 @@ namespace Obdevia.Games.My90s.UI
         /// click.
         /// </summary>
         public void onSFXToggled(bool isOn) {
-            ISingleton<GameBaseData>.Instance.IsSFXOn = isOn;
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
+            GameBaseData.Instance.IsSFXOn = isOn;
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
         
             SetSFXToggleUI(isOn);
         }
@@ -103,8 +103,8 @@ namespace Obdevia.Games.My90s.UI
         }
 
         public void onMusicToggled(bool isOn) {
-            ISingleton<GameBaseData>.Instance.IsMusicOn = isOn;
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
+            GameBaseData.Instance.IsMusicOn = isOn;
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
             
             SetMusicToggleUI(isOn);
         }

@@ -26,9 +26,9 @@ namespace Obdevia.Games.My90s.UI
             CloseButton.onClick.AddListener(() => {
                 // The seen flag is set on close, not on open, so quitting mid-tutorial shows it
                 // again.
-                ISingleton<GameBaseData>.Instance.IsTutorialDialogShowed = true;
+                GameBaseData.Instance.IsTutorialDialogShowed = true;
                 CloseDialog(delegate{
-                    ISingleton<UIDialogControl>.Instance.RemoveTutorialDialog();
+                    UIDialogControl.Instance.RemoveTutorialDialog();
                 });
             });
 
@@ -47,7 +47,7 @@ namespace Obdevia.Games.My90s.UI
                 return ;
             }
 
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
 
             PageRects[_currentPageIndex].gameObject.SetActive(false);
             PageRects[++_currentPageIndex].gameObject.SetActive(true);

@@ -45,7 +45,7 @@ namespace Obdevia.Games.My90s.UI
         }
 
         protected virtual IEnumerator CloseDialogSequence (System.Action onComplete, bool enableCanvas) {
-            ISingleton<SoundRoom>.Instance.PlayCloseSFX();
+            SoundRoom.Instance.PlayCloseSFX();
             _animator.SetTrigger("Dismiss");
             yield return new WaitForSeconds(1f);
             UIDialogControl.Enable = enableCanvas;

@@ -37,7 +37,7 @@ namespace Obdevia.Games.My90s.UI
         {
             _accDelta = 0;
             _startPosX = eventData.position.x;
-            ISingleton<MegaLevelController>.Instance.StartPagePosUpdate();
+            MegaLevelController.Instance.StartPagePosUpdate();
         }
 
         public void OnDrag(PointerEventData eventData)
@@ -58,29 +58,29 @@ namespace Obdevia.Games.My90s.UI
                 _accDelta += eventData.delta.x * (1 - t);
             }
 
-            ISingleton<MegaLevelController>.Instance.UpdatePagePos(_accDelta);
+            MegaLevelController.Instance.UpdatePagePos(_accDelta);
         }
 
         public void OnEndDrag(PointerEventData eventData)
         {
-            ISingleton<MegaLevelController>.Instance.EndPagePosUpdate();
+            MegaLevelController.Instance.EndPagePosUpdate();
 
             // The decision uses raw finger travel, not the damped _accDelta.
             float distance = eventData.position.x - _startPosX;
             if (Mathf.Abs(distance) <= _threshold)
             {
-                ISingleton<MegaLevelController>.Instance.RevertCurrentSagaLevel();
+                MegaLevelController.Instance.RevertCurrentSagaLevel();
             }
             else
             {
                 // A leftward swipe (negative distance) goes to the next level.
                 if (distance < 0)
                 {
-                    ISingleton<MegaLevelController>.Instance.NextSagaLevel();
+                    MegaLevelController.Instance.NextSagaLevel();
                 }
                 else if (distance > 0)
                 {
-                    ISingleton<MegaLevelController>.Instance.PreviousSagaLevel();
+                    MegaLevelController.Instance.PreviousSagaLevel();
                 }
             }
         }

@@ -39,10 +39,10 @@ namespace Obdevia.Games.My90s.UI
         {
             // This is polled every frame. While the cooldown is above zero, the timer shows and
             // the button and glow are off. At zero or below, it is the other way round.
-            m_WatchAdBUtton.interactable = ISingleton<AdController>.Instance.AdCoolDownTime <= 0f;
+            m_WatchAdBUtton.interactable = AdController.Instance.AdCoolDownTime <= 0f;
             m_GlowEffect.SetActive(m_WatchAdBUtton.interactable);
-            m_AdTimerFrame.gameObject.SetActive(ISingleton<AdController>.Instance.AdCoolDownTime > 0f);
-            m_TimerCounter.text = GameUtility.CoolDownTimeString(ISingleton<AdController>.Instance.AdCoolDownTime);
+            m_AdTimerFrame.gameObject.SetActive(AdController.Instance.AdCoolDownTime > 0f);
+            m_TimerCounter.text = GameUtility.CoolDownTimeString(AdController.Instance.AdCoolDownTime);
         }
 
         public Vector3 GetMoneyDooberAnchor()
@@ -62,8 +62,8 @@ namespace Obdevia.Games.My90s.UI
             _CloseButton.onClick.RemoveAllListeners();
             _CloseButton.onClick.AddListener(() =>
             {
-                ISingleton<SoundRoom>.Instance.PlayCloseSFX();
-                ISingleton<GameController>.Instance.BackFromSaga();
+                SoundRoom.Instance.PlayCloseSFX();
+                GameController.Instance.BackFromSaga();
             });
             // The bar starts 150 units above rest and eases down to 0. Hide mirrors this.
             m_RectTransform.anchoredPosition = new Vector2(0f, 150f);
@@ -96,13 +96,13 @@ namespace Obdevia.Games.My90s.UI
         {
             // The text does not follow the balance by itself. Callers must refresh it, as the
             // doober does when it lands.
-            m_MoneyAmountText.text = GameUtility.MoneyToString(ISingleton<GameBaseData>.Instance.MoneyBalance);
+            m_MoneyAmountText.text = GameUtility.MoneyToString(GameBaseData.Instance.MoneyBalance);
         }
 
         public void  OpenWatchAdDialog()
         {
-            ISingleton<SoundRoom>.Instance.PlayGenericButtonClickSFX();
-            ISingleton<UIDialogControl>.Instance.OpenWatchAdDialog();
+            SoundRoom.Instance.PlayGenericButtonClickSFX();
+            UIDialogControl.Instance.OpenWatchAdDialog();
         }
 
         public void ShowAd()
@@ -114,13 +114,13 @@ namespace Obdevia.Games.My90s.UI
             {
                 // All three callbacks close the dialog. Only the first one spawns the coin reward
                 // animation.
-                ISingleton<AdController>.Instance.ShowRewardedAd(()=> {
-                    ISingleton<UIVFXControl>.Instance.CreateDooberEffect(ISingleton<AdController>.Instance.AdAwardAmount);
-                    ISingleton<UIDialogControl>.Instance.CloseWatchAdDialog();
+                AdController.Instance.ShowRewardedAd(()=> {
+                    UIVFXControl.Instance.CreateDooberEffect(AdController.Instance.AdAwardAmount);
+                    UIDialogControl.Instance.CloseWatchAdDialog();
                 },()=> {
-                    ISingleton<UIDialogControl>.Instance.CloseWatchAdDialog();
+                    UIDialogControl.Instance.CloseWatchAdDialog();
                 },() => {
-                    ISingleton<UIDialogControl>.Instance.CloseWatchAdDialog();
+                    UIDialogControl.Instance.CloseWatchAdDialog();
                 });
             }
         }

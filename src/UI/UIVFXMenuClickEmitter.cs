@@ -10,7 +10,7 @@ namespace Obdevia.Games.My90s.UI
     {
         public void OnClick()
         {
-            ISingleton<UIVFXControl>.Instance.PlayMenuClickEffect(transform);
+            UIVFXControl.Instance.PlayMenuClickEffect(transform);
         }
     }
 }

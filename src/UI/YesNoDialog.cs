@@ -47,7 +47,7 @@ namespace Obdevia.Games.My90s.UI
                 // Both buttons run the caller's action before the close animation starts, not
                 // after.
                 CloseDialog(delegate {
-                    ISingleton<UIDialogControl>.Instance.RemoveYesNoDialog();
+                    UIDialogControl.Instance.RemoveYesNoDialog();
                 });
             });
 
@@ -55,7 +55,7 @@ namespace Obdevia.Games.My90s.UI
                 noButtonAction?.Invoke();
 
                 CloseDialog(delegate {
-                    ISingleton<UIDialogControl>.Instance.RemoveYesNoDialog();
+                    UIDialogControl.Instance.RemoveYesNoDialog();
                 });
             });
         }
