@@ -29,18 +29,18 @@ namespace Obdevia.Games.My90s
         //将总钱数转换成字符串.
         public static string MoneyToString(int total)
         {
-            string unit1 = "元";
-            string unit2 = "角";
+            string yuanUnit = "元";
+            string jiaoUnit = "角";
 
             // The total is counted in jiao, ten to a yuan: 37 gives "3 元 7 角", and 7 gives "7 角"
             // alone.
-            int int1 = total / 10;
-            int int2 = total % 10;
+            int yuan = total / 10;
+            int jiao = total % 10;
 
-            string s = int2 + " " + unit2;
-            if (int1 > 0)
+            string s = jiao + " " + jiaoUnit;
+            if (yuan > 0)
             {
-                s = int1 + " " + unit1 + " " + s;
+                s = yuan + " " + yuanUnit + " " + s;
             }
 
             return s;
@@ -53,14 +53,12 @@ namespace Obdevia.Games.My90s
         /// <param name="total">Total.</param>
         public static string CoolDownTimeString(int total)
         {
-            int int1 = total/60;
-            int int2 = total%60;
-            string strInt1 = int1.ToString();
-            string strInt2 = int2.ToString();
+            int minutes = total/60;
+            int seconds = total%60;
             // Seconds are padded to two digits and minutes are not: 125 gives "2 : 05".
-            string strInt3 = int2 < 10 ? "0" + strInt2 : strInt2;
+            string paddedSeconds = seconds < 10 ? "0" + seconds : seconds.ToString();
 
-            return strInt1 + " : " + strInt3;
+            return minutes + " : " + paddedSeconds;
         }
     }
 }

@@ -34,7 +34,6 @@ namespace Obdevia.Games.My90s.Bundles
 
         private IEnumerator CoCheckBundleConfigDownloaded()
         {
-            DownloadHandler request = _bundleRequest.downloadHandler;
             yield return _bundleRequest.SendWebRequest(); //kick off a web request
             // A network error or an HTTP error status stops here, before anything is saved.
             if (_bundleRequest.isNetworkError || _bundleRequest.isHttpError)
@@ -58,7 +57,7 @@ namespace Obdevia.Games.My90s.Bundles
                     Debug.Log("Local bundle config loaded: " + localBundleConfig.Version);
                 }
 
-                SaveAssetBundleLocally(AssetBundleList.BundleConfig, request.data);
+                SaveAssetBundleLocally(AssetBundleList.BundleConfig, _bundleRequest.downloadHandler.data);
                 _bundleRequest.Dispose();
                 // The same path is reloaded, so localBundle now refers to the freshly written
                 // download.
@@ -73,10 +72,9 @@ namespace Obdevia.Games.My90s.Bundles
 
                 // A missing local config, for example on first run, is always reported as a new
                 // version.
-                if (localBundleConfig == null || (localBundleConfig != null && (!(config.Version == localBundleConfig.Version))))
+                if (localBundleConfig == null || config.Version != localBundleConfig.Version)
                 {
-                    string latestAppConfigVerison = config.Version;
-                    Debug.Log("New Version detected: " + latestAppConfigVerison);
+                    Debug.Log("New Version detected: " + config.Version);
                 }
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using Obdevia.Games.My90s.Core;
 using Obdevia.Games.My90s.Data;
 
 namespace Obdevia.Games.My90s.Core
@@ -36,18 +35,18 @@ namespace Obdevia.Games.My90s.Core
                 // Seconds remaining equal CoolDownSeconds minus the whole seconds elapsed since
                 // the last view. For example, 300 - 120 = 180.
                 long timeLeft = CoolDownSeconds - (DateTime.UtcNow.Ticks - GameBaseData.Instance.LastWatchAdTick) / TimeSpan.TicksPerSecond;
-                int tNow = (int)timeLeft;
+                int secondsLeft = (int)timeLeft;
                 // This clamps the result to 0..CoolDownSeconds. A stored tick in the future, for
                 // instance after a clock change, would otherwise give more than the full cooldown.
                 if (timeLeft < 0)
                 {
-                    tNow = 0;
+                    secondsLeft = 0;
                 }
                 if (timeLeft > CoolDownSeconds)
                 {
-                    tNow = CoolDownSeconds;
+                    secondsLeft = CoolDownSeconds;
                 }
-                return tNow;
+                return secondsLeft;
             }
         }
 

@@ -12,9 +12,6 @@ namespace Obdevia.Games.My90s.Core
     {
         protected AudioSource _channelAudioSource;
         private Tweener _tweener;
-        protected Channel()
-        {
-        }
 
         public bool Mute
         {

@@ -90,16 +90,16 @@ namespace Obdevia.Games.My90s.Core
                 Data.CollectionDataItem collectionDataItem = _collectionData.CollectionDatas[i];
                 // LevelIndex and BackerPrefabIndex must both be in range for their lists, or this
                 // throws.
-                Data.GameLevelObjectItem levelObejct = _gameLevelObject.LevelObjects[collectionDataItem.LevelIndex];
-                RectTransform backerPreab = _collectionData.BackerPrefabs[collectionDataItem.BackerPrefabIndex];
+                Data.GameLevelObjectItem levelObject = _gameLevelObject.LevelObjects[collectionDataItem.LevelIndex];
+                RectTransform backerPrefab = _collectionData.BackerPrefabs[collectionDataItem.BackerPrefabIndex];
 
-                Transform node = Instantiate(backerPreab, _scrollViewContent, false);
+                Transform node = Instantiate(backerPrefab, _scrollViewContent, false);
                 CollectionNode nodeController = node.GetComponent<CollectionNode>();
                 // Indices are zero-based, so with 3 levels completed, entries for levels 0 to 2
                 // are revealed.
                 if (collectionDataItem.LevelIndex < Data.GameBaseData.Instance.TotalCompletedLevel)
                 {
-                    nodeController.SetKnownCollectionNode(collectionDataItem.AnswerPrefab, levelObejct.AnswerTitleText , collectionDataItem.DetailedAnswerPrefab, levelObejct.AnswerContentText);
+                    nodeController.SetKnownCollectionNode(collectionDataItem.AnswerPrefab, levelObject.AnswerTitleText , collectionDataItem.DetailedAnswerPrefab, levelObject.AnswerContentText);
                 }
                 else
                 {

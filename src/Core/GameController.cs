@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Obdevia.Games.My90s.Core;
 using Obdevia.Games.My90s.Data;
 using Obdevia.Games.My90s.Game;
 using Obdevia.Games.My90s.UI;

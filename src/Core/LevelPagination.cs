@@ -26,7 +26,7 @@ namespace Obdevia.Games.My90s.Core
         /// The tweener is static and shared by all pages, so a new focus move on any page kills the
         /// move still running on another.
         /// </summary>
-        private static Tweener _targeTweener;
+        private static Tweener _targetTweener;
 
         public bool Enable
         {
@@ -90,18 +90,17 @@ namespace Obdevia.Games.My90s.Core
             }
 
             // The running move is killed first so that two tweens never fight over the pivot.
-            if (_targeTweener != null)
-                _targeTweener.Kill();
+            if (_targetTweener != null)
+                _targetTweener.Kill();
 
             // The Animator's "Move" flag stays true until the tween completes. A killed tween
             // skips OnComplete, and the next move sets the flag again anyway.
             TargetPivot.GetComponent<Animator>().SetBool("Move", true);
 
-            Vector2 m = new Vector2(position.x, position.y + TargetPivotOffsetY);
-            _targeTweener =
-                TargetPivot.DOAnchorPos(m, 0.2f).OnComplete(() =>
+            _targetTweener =
+                TargetPivot.DOAnchorPos(new Vector2(position.x, position.y + TargetPivotOffsetY), 0.2f).OnComplete(() =>
                 {
-                    _targeTweener = null;
+                    _targetTweener = null;
                     TargetPivot.GetComponent<Animator>().SetBool("Move", false);
                     if (onComplete != null) onComplete();
                 });

@@ -4,10 +4,6 @@ namespace Obdevia.Games.My90s.Core
 {
     public class MusicChannel : Channel
     {
-        public MusicChannel()
-        {
-        }
-
         public override void InitialiseChannel(AudioClip audioClip, bool playOnAwake = true)
         {
             // The base call is made without playOnAwake, which is applied on the next line

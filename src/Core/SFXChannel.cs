@@ -7,9 +7,6 @@ namespace Obdevia.Games.My90s.Core
     public class SFXChannel : Channel
     {
         private Action _onEndPlay;
-        public SFXChannel()
-        {
-        }
 
         public override void InitialiseChannel(AudioClip audioClip, bool playOnAwake = true)
         {

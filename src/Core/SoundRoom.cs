@@ -13,10 +13,6 @@ namespace Obdevia.Games.My90s.Core
 
         private MusicChannel _playfieldMusicChannel;
 
-        public SoundRoom()
-        {
-        }
-
         #region Mute
         /// <summary>
         /// Unmuting restarts the menu music from the beginning, even when playfield music had been
@@ -114,13 +110,13 @@ namespace Obdevia.Games.My90s.Core
                 return;
             }
 
-            GameObject SFXChannelObject = new GameObject("SFXChannel");
+            GameObject sfxChannelObject = new GameObject("SFXChannel");
 
-            SFXChannelObject.transform.SetParent(transform);
+            sfxChannelObject.transform.SetParent(transform);
 
-            SFXChannel SFXChannel = SFXChannelObject.AddComponent<SFXChannel>();
-            SFXChannel.InitialiseChannel(audioClip, false);
-            SFXChannel.PlayOnce();
+            SFXChannel sfxChannel = sfxChannelObject.AddComponent<SFXChannel>();
+            sfxChannel.InitialiseChannel(audioClip, false);
+            sfxChannel.PlayOnce();
         }
     }
 

@@ -46,9 +46,9 @@ namespace Obdevia.Games.My90s.Core
         {
             foreach(KeyValuePair<Enum, string> addressPair in _stockAddressList)
             {
-                Stock _stock = new Stock(addressPair.Value);
+                Stock stock = new Stock(addressPair.Value);
 
-                _stockList.Add(addressPair.Key, _stock);
+                _stockList.Add(addressPair.Key, stock);
 
                 yield return null;
             }

@@ -334,11 +334,11 @@ namespace Obdevia.Games.My90s.Game {
             int focusTopItemIndex = Mathf.RoundToInt(Mathf.Abs(contentAnchorTopX) / 182f) + 1;
             float contentAnchorBtmX = _scrollMatchElement.BtmScrollRect.content.anchoredPosition.x;
             int focusBtmItemIndex = Mathf.RoundToInt(Mathf.Abs(contentAnchorBtmX) / 182f) + 1;
-            GameChoiceScrollMatchGrid topItem_ = _scrollMatchElement.TopScrollMatchGrids[focusTopItemIndex];
-            GameChoiceScrollMatchGrid btmItem_ = _scrollMatchElement.BtmScrollMatchGrids[focusBtmItemIndex];
+            GameChoiceScrollMatchGrid topItem = _scrollMatchElement.TopScrollMatchGrids[focusTopItemIndex];
+            GameChoiceScrollMatchGrid btmItem = _scrollMatchElement.BtmScrollMatchGrids[focusBtmItemIndex];
             // An erased item cannot be confirmed. The tap is ignored before any sound, analytics
             // or hiding runs, so the player can keep scrolling.
-            if (topItem_.IsErased || btmItem_.IsErased) {
+            if (topItem.IsErased || btmItem.IsErased) {
                 return;
             }
             SoundRoom.Instance.PlayChoiceSelectIntro();
@@ -346,7 +346,7 @@ namespace Obdevia.Games.My90s.Game {
             _gameInventoryPanel.Hide();
             _gameExtraHintPanel.Hide();
             HideScrollMatchGameField();
-            bool correct = topItem_.IsCorrectAnswer && btmItem_.IsCorrectAnswer;
+            bool correct = topItem.IsCorrectAnswer && btmItem.IsCorrectAnswer;
             if (correct) {
                 Business.Instance.SendLevelDependentEvent(Business.BIEvent.OnCompleteLevel, GameBaseData.Instance.CurrentPlayLevel);
             } else {
@@ -356,11 +356,11 @@ namespace Obdevia.Games.My90s.Game {
             // layout. The copies are parented to the scroll-match field and moved to the items'
             // world positions, because instantiating with worldPositionStays false keeps only the
             // local position.
-            Transform dummyTopTarget = Instantiate<Transform>(topItem_.transform, _gameFields[(int)GameLevelType.ScrollMatch].transform, false);
-            dummyTopTarget.position = topItem_.transform.position;
+            Transform dummyTopTarget = Instantiate<Transform>(topItem.transform, _gameFields[(int)GameLevelType.ScrollMatch].transform, false);
+            dummyTopTarget.position = topItem.transform.position;
             
-            Transform dummyBtmTarget = Instantiate<Transform>(btmItem_.transform, _gameFields[(int)GameLevelType.ScrollMatch].transform, false);
-            dummyBtmTarget.position = btmItem_.transform.position;
+            Transform dummyBtmTarget = Instantiate<Transform>(btmItem.transform, _gameFields[(int)GameLevelType.ScrollMatch].transform, false);
+            dummyBtmTarget.position = btmItem.transform.position;
             
             m_Shroud.color = new Color(1, 1, 1, 0);
             m_Shroud.gameObject.SetActive(true);
@@ -542,28 +542,28 @@ namespace Obdevia.Games.My90s.Game {
             // last real items can then reach the centre, and ConfirmMatch relies on that +1
             // offset.
             for (int i = 0; i < _levelSetting.TopScrollMatchPrefabs.Count + 2; i++) {
-                Transform choice_ = null;
+                Transform choice = null;
                 if (i == 0 || i == _levelSetting.TopScrollMatchPrefabs.Count + 1) {
-                    choice_ = Instantiate<RectTransform>(_scrollMatchElement.ScrollRectEmptyItem);
+                    choice = Instantiate<RectTransform>(_scrollMatchElement.ScrollRectEmptyItem);
                 } else {
-                    choice_ = Instantiate<Transform>(_levelSetting.TopScrollMatchPrefabs[i - 1]);
+                    choice = Instantiate<Transform>(_levelSetting.TopScrollMatchPrefabs[i - 1]);
                 }
                 // SetParent is called without worldPositionStays false, so the item keeps its
                 // world transform. This relies on the content layout to place it.
-                choice_.SetParent(_scrollMatchElement.TopScrollRect.content);
+                choice.SetParent(_scrollMatchElement.TopScrollRect.content);
                 // The spacer's component is added too, so list indices match the child order and
                 // the scroll position.
-                _scrollMatchElement.TopScrollMatchGrids.Add(choice_.GetComponent<GameChoiceScrollMatchGrid>());
+                _scrollMatchElement.TopScrollMatchGrids.Add(choice.GetComponent<GameChoiceScrollMatchGrid>());
             }
             for (int i = 0; i < _levelSetting.BottomScrollMatchPrefabs.Count + 2; i++) {
-                Transform choice_ = null;
+                Transform choice = null;
                 if (i == 0 || i == _levelSetting.BottomScrollMatchPrefabs.Count + 1) {
-                    choice_ = Instantiate<RectTransform>(_scrollMatchElement.ScrollRectEmptyItem);
+                    choice = Instantiate<RectTransform>(_scrollMatchElement.ScrollRectEmptyItem);
                 } else {
-                    choice_ = Instantiate<Transform>(_levelSetting.BottomScrollMatchPrefabs[i - 1]);
+                    choice = Instantiate<Transform>(_levelSetting.BottomScrollMatchPrefabs[i - 1]);
                 }
-                choice_.SetParent(_scrollMatchElement.BtmScrollRect.content);
-                _scrollMatchElement.BtmScrollMatchGrids.Add(choice_.GetComponent<GameChoiceScrollMatchGrid>());
+                choice.SetParent(_scrollMatchElement.BtmScrollRect.content);
+                _scrollMatchElement.BtmScrollMatchGrids.Add(choice.GetComponent<GameChoiceScrollMatchGrid>());
             }
             yield return new WaitForEndOfFrame();
         }

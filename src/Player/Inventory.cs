@@ -78,12 +78,12 @@ namespace Obdevia.Games.My90s.Player
         #region Interface functions
         public int GetEraserInventoryCount()
         {
-            return PlayerInventoryData.ItemCount(Player.ItemName.Eraser);
+            return PlayerInventoryData.ItemCount(ItemName.Eraser);
         }
 
         public void GainEraser(int count)
         {
-            PlayerInventoryData.GainItem(Player.ItemName.Eraser, count);
+            PlayerInventoryData.GainItem(ItemName.Eraser, count);
             SaveOrUpdateInventory();
         }
 
@@ -142,17 +142,17 @@ namespace Obdevia.Games.My90s.Player
         {
             DataBinaryIO io = new DataBinaryIO(Application.persistentDataPath + FolderPath, FileName);
 
-            string encryptedData = io.Load<string>();
+            string dataJSON = io.Load<string>();
 
             // With no saved file yet, an empty inventory is created and written straight away, so
             // later loads find a file.
-            if (encryptedData == null)
+            if (dataJSON == null)
             {
                 SaveOrUpdateInventory();
             }
             else
             {
-                _inventoryData = JsonUtility.FromJson<InventoryData>(encryptedData);
+                _inventoryData = JsonUtility.FromJson<InventoryData>(dataJSON);
             }
         }
         #endregion

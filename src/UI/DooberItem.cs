@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using DG.Tweening;
-using Obdevia.Games.My90s.UI;
 using System.Collections;
 
 namespace Obdevia.Games.My90s.UI

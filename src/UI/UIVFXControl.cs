@@ -22,8 +22,8 @@ namespace Obdevia.Games.My90s.UI
         public void PlayMenuClickEffect(Transform tf)
         {
             // The effect is not parented and is destroyed 3 s later whatever happens.
-            Transform ef = Instantiate<Transform>(Effects.MenuClick, tf.position, tf.rotation);
-            Destroy(ef.gameObject, 3f);
+            Transform effect = Instantiate<Transform>(Effects.MenuClick, tf.position, tf.rotation);
+            Destroy(effect.gameObject, 3f);
         }
         public void CreateDooberEffect(int amount)
         {
