@@ -25,7 +25,7 @@ namespace Tests
         static float Alpha(string name) { return Get<CanvasGroup>(name).alpha; }
 
         [Fact]
-        public void Job01_StartUp_ShowsSplashThenMenuWithNewGame()
+        public void StartUp_ShowsSplashThenMenuWithNewGame()
         {
             GameScene.Build();
             Do("wait 0.4");
@@ -46,7 +46,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job02_NewGame_SlidesInPlayablePageAndFirstTimeMoney()
+        public void NewGame_SlidesInPlayablePageAndFirstTimeMoney()
         {
             Build();
             Do("click NewGameButton", "wait 2");
@@ -64,7 +64,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job03_ContinueAndMap_PlayablePageNodeTapsPagingAndClose()
+        public void ContinueAndMap_PlayablePageNodeTapsPagingAndClose()
         {
             Map(12, 0);
             Assert.Equal(0, X("LevelPage2"));
@@ -100,7 +100,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job04_EnterLevel_RefusedLowFundsElsePaysThenTutorial()
+        public void EnterLevel_RefusedLowFundsElsePaysThenTutorial()
         {
             Build();
             Do("click NewGameButton", "wait 2", "click AwardOKButton", "wait 2", "click StartLevelButton", "wait 3");
@@ -129,7 +129,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job05_MultipleChoiceLevel_RightCompletesWithAwardWrongAndQuitReturn()
+        public void MultipleChoiceLevel_RightCompletesWithAwardWrongAndQuitReturn()
         {
             Map(0, 30);
             Do("click LevelNode01", "click StartLevelButton", "wait 3", "click HintNextButton", "wait 1");
@@ -173,7 +173,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job06_ScrollMatchLevel_RowsSnapAndConfirmOnlyBothCentredRight()
+        public void ScrollMatchLevel_RowsSnapAndConfirmOnlyBothCentredRight()
         {
             Map(1, 100);
             Inventory.Instance.GainEraser(1);
@@ -219,7 +219,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job07_Items_EraserAndMemoryBreadInLevelsShakeWhenSpent()
+        public void Items_EraserAndMemoryBreadInLevelsShakeWhenSpent()
         {
             Map(1, 100);
             Inventory.Instance.GainEraser(11);
@@ -258,7 +258,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job08_Shop_OpensAfterOneLevelBuysItemsLowFundAdShowsIncrement()
+        public void Shop_OpensAfterOneLevelBuysItemsLowFundAdShowsIncrement()
         {
             Build();
             Assert.NotNull(Refused("ShopButton"));
@@ -283,7 +283,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job09_Gallery_SolvedLevelsShowAnswerAndDetailRestUnknown()
+        public void Gallery_SolvedLevelsShowAnswerAndDetailRestUnknown()
         {
             Build();
             Assert.NotNull(Refused("CollectionDownArrow"));
@@ -305,7 +305,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_Settings_TogglesSaveAndMuteSupportUnpaidResetRestarts()
+        public void Settings_TogglesSaveAndMuteSupportUnpaidResetRestarts()
         {
             Build();
             Do("click SettingsButton", "wait 1.5");
@@ -331,7 +331,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job11_RewardedAd_PaysTwentyWithDooberThenCooldown()
+        public void RewardedAd_PaysTwentyWithDooberThenCooldown()
         {
             Map(0, 0);
             Do("click TopNavWatchAdButton", "wait 1", "click YesButton", "wait 3.2");
@@ -347,7 +347,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_RestartButton_NoKeepsYesRestarts()
+        public void RestartButton_NoKeepsYesRestarts()
         {
             Build(3, 40);
             Do("click RestartButton", "wait 1");
@@ -362,7 +362,7 @@ namespace Tests
             Assert.False(Shown("ContinueButton"));
         }
         [Fact]
-        public void Job13_AllLevelsDone_PlayedThroughDialog()
+        public void AllLevelsDone_PlayedThroughDialog()
         {
             Map(17, 500);
             Play("LevelNode18");
@@ -378,7 +378,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_DebugPanel_MoneyAndZoneOneUnlock()
+        public void DebugPanel_MoneyAndZoneOneUnlock()
         {
             Map(0, 0);
             Do("click DebugButton");
@@ -404,7 +404,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job15_Sound_EffectsOnShortChannelsMusicFadesMutedSilent()
+        public void Sound_EffectsOnShortChannelsMusicFadesMutedSilent()
         {
             Map(0, 20);
             AudioSource theme = Get<AudioSource>("MenuMusicChannel"), field = Get<AudioSource>("PlayFieldMusicChannel");
@@ -443,7 +443,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job16_BundleConfig_NewSameMissingNewerAndNoBundle()
+        public void BundleConfig_NewSameMissingNewerAndNoBundle()
         {
             var listener = new HttpListener();
             var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
@@ -497,7 +497,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job17_Restart_KeepsMoneyProgressSettingsAdTimeAndItems()
+        public void Restart_KeepsMoneyProgressSettingsAdTimeAndItems()
         {
             Build(2, 0);
             Do("click SettingsButton", "wait 1.5", "click MusicToggle", "click SettingsCloseButton", "wait 1.5");
@@ -519,7 +519,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job18_LayoutAndClickEffects_RectFitsEffectsVanish()
+        public void LayoutAndClickEffects_RectFitsEffectsVanish()
         {
             Build();
             RectTransform background = Get<RectTransform>("MenuBackground"), safe = Get<RectTransform>("SafeArea");
@@ -541,7 +541,7 @@ namespace Tests
         static Vector3 At(string name) { return Find(name).transform.position; }
 
         [Fact]
-        public void Job19_BasicsScene_CubesMoveRelativeAndYoyoForever()
+        public void BasicsScene_CubesMoveRelativeAndYoyoForever()
         {
             DemoScenes.BuildBasics();
             Do("wait 1");
@@ -555,7 +555,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job20_SequencesScene_TwoSecondStepsFourYoyoLoopsEndAtStart()
+        public void SequencesScene_TwoSecondStepsFourYoyoLoopsEndAtStart()
         {
             DemoScenes.BuildSequences();
             Do("wait 1.5");
